@@ -975,7 +975,7 @@ namespace Torvoza.Eip
                 _DsMain.Tables["UnSetPackageChildGoods"].Columns.Add("Money", typeof(decimal), "UnitPrice * Quantity");
             }
             _DsMain.Tables[GOODDETAILTABLE].Columns["Goods_Name"].SetOrdinal(_DsMain.Tables[GOODDETAILTABLE].Columns["Goods_No"].Ordinal + 1);
-            _DsMain.Tables["UnSetPackageChildGoods"].Columns["Goods_Name"].SetOrdinal(_DsMain.Tables[GOODDETAILTABLE].Columns["Goods_No"].Ordinal + 1);
+            _DsMain.Tables["UnSetPackageChildGoods"].Columns["Goods_Name"].SetOrdinal(_DsMain.Tables["UnSetPackageChildGoods"].Columns["Goods_No"].Ordinal + 1);
 
             _DsMain.Tables["UnSetPackageParentDetail"].Columns["Color"].SetOrdinal(_DsMain.Tables["UnSetPackageParentDetail"].Columns["ColorID"].Ordinal + 1);
             _DsMain.Tables["UnSetPackageChildDetail"].Columns["Color"].SetOrdinal(_DsMain.Tables["UnSetPackageChildDetail"].Columns["ColorID"].Ordinal + 1);
@@ -1954,7 +1954,7 @@ namespace Torvoza.Eip
             frm.FilterValueID = "";
             frm.FilterTable = GetSetPackageList("");
             frm.FieldCaptionList = new string[] { ModuleName, "仓库编号", "仓库名称", "供应商编号", "供应商简称", "日期", "手工单号", "审核", "数量", "备注" };
-            frm.FieldList = new string[] { "SetPackageID", "Warehouse_No", "Warehouse_Na", "Supply_No", "Supply_Abv", "UnPack_Date", "Manual_ID", "Posted", "Quantity", "Remark" };
+            frm.FieldList = new string[] { "SetPackageID", "Warehouse_No", "Warehouse_Na", "Supply_No", "Supply_Abv", "Pack_Date", "Manual_ID", "Posted", "Quantity", "Remark" };
 
             if (frm.ShowDialog() == DialogResult.OK)
             {
