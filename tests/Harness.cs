@@ -56,9 +56,7 @@ namespace Tests
                 if (box != null)
                 {
                     Messages.Add(box.Message);
-                    bool question = dialog.Controls.OfType<Button>().Any(b => b.DialogResult == DialogResult.Yes)
-                        || dialog.Controls.Cast<Control>().SelectMany(c => c.Controls.OfType<Button>()).Any(b => b.DialogResult == DialogResult.Yes);
-                    box.Answer(Answers.Count > 0 ? Answers.Dequeue() : question ? DialogResult.Yes : DialogResult.OK);
+                    box.Answer(Answers.Count > 0 ? Answers.Dequeue() : box.Answers.Contains(DialogResult.Yes) ? DialogResult.Yes : DialogResult.OK);
                 }
                 else if (Dialogs.Count > 0)
                 {
@@ -74,7 +72,7 @@ namespace Tests
 
         public static void Pump(Func<bool> until = null, int milliseconds = 3000)
         {
-            DateTime end = DateTime.Now.AddMilliseconds(milliseconds);
+            DateTime end = DateTime.Now.AddMilliseconds(until == null ? 100 : milliseconds);
             do
             {
                 Application.DoEvents();
@@ -154,6 +152,18 @@ namespace Tests
                     yield return grandChild;
                 }
             }
+        }
+
+        /// <summary>
+        /// A left click on a grid cell, as the mouse gives it.
+        /// </summary>
+        protected static void ClickCell(DevExpress.XtraGrid.Views.Grid.GridView view, int row, string field)
+        {
+            DataGridView grid = AllControls(view.GridControl).OfType<DataGridView>().First();
+            int column = grid.Columns.Cast<DataGridViewColumn>().First(c => c.DataPropertyName == field || c.Name == field).Index;
+            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(column, row, 1, 1, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0)) });
+            Pump();
         }
 
         protected static DataTable Sql(string sql, params object[] args)
