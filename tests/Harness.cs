@@ -129,6 +129,17 @@ namespace Tests
         }
 
         /// <summary>
+        /// Picks a row with the selector's button, as a user would.
+        /// </summary>
+        protected void Choose(string selectField, string value)
+        {
+            SelectControl select = Get<SelectControl>(selectField);
+            Dialogs.Enqueue(Pick(select.ValueMember, value));
+            select.PerformClick(select.Properties.Buttons[0]);
+            Pump();
+        }
+
+        /// <summary>
         /// Picks the row of a SelectForm whose column has the value, then OK.
         /// </summary>
         protected static Action<Form> Pick(string column, string value)
@@ -155,14 +166,24 @@ namespace Tests
         }
 
         /// <summary>
-        /// A left click on a grid cell, as the mouse gives it.
+        /// A left click (or double click) on a grid cell, as the mouse gives it.
         /// </summary>
-        protected static void ClickCell(DevExpress.XtraGrid.Views.Grid.GridView view, int row, string field)
+        protected static void ClickCell(DevExpress.XtraGrid.Views.Grid.GridView view, int row, string field, bool twice = false)
         {
             DataGridView grid = AllControls(view.GridControl).OfType<DataGridView>().First();
             int column = grid.Columns.Cast<DataGridViewColumn>().First(c => c.DataPropertyName == field || c.Name == field).Index;
-            typeof(DataGridView).GetMethod("OnCellMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
-                .Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(column, row, 1, 1, new MouseEventArgs(MouseButtons.Left, 1, 1, 1, 0)) });
+            typeof(DataGridView).GetMethod(twice ? "OnCellMouseDoubleClick" : "OnCellMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(grid, new object[] { new DataGridViewCellMouseEventArgs(column, row, 1, 1, new MouseEventArgs(MouseButtons.Left, twice ? 2 : 1, 1, 1, 0)) });
+            Pump();
+        }
+
+        /// <summary>
+        /// A key pressed in the grid.
+        /// </summary>
+        protected static void Press(DevExpress.XtraGrid.Views.Grid.GridView view, Keys key)
+        {
+            DataGridView grid = AllControls(view.GridControl).OfType<DataGridView>().First();
+            typeof(Control).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(grid, new object[] { new KeyEventArgs(key) });
             Pump();
         }
 
