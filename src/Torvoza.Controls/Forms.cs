@@ -16,6 +16,7 @@ namespace Torvoza.Controls
         protected readonly DataGridView grid = new DataGridView();
         protected readonly Button btnOK = new Button();
         private readonly Button btnCancel = new Button();
+        private Control _returnFocus;
 
         public SelectForm()
         {
@@ -67,6 +68,11 @@ namespace Torvoza.Controls
 
         protected override void OnLoad(EventArgs e)
         {
+            _returnFocus = Application.OpenForms.Cast<Form>().FirstOrDefault(form => form != this && form.ContainsFocus);
+            while (_returnFocus != null && !_returnFocus.Focused)
+            {
+                _returnFocus = _returnFocus.Controls.Cast<Control>().FirstOrDefault(control => control.ContainsFocus);
+            }
             base.OnLoad(e);
             lblFilter.Text = FilterTagID;
             ShowTable();
@@ -95,6 +101,18 @@ namespace Torvoza.Controls
                 grid.Columns.Add(column);
             }
             grid.DataSource = new DataView(FilterTable);
+        }
+
+        /// <summary>
+        /// Mono leaves the focus nowhere when a dialog closes; give it back to the control that had it, as Windows does
+        /// </summary>
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            base.OnFormClosed(e);
+            if (_returnFocus != null && !_returnFocus.IsDisposed)
+            {
+                _returnFocus.Focus();
+            }
         }
 
         protected virtual void OnFilterTextChanged(string text)
