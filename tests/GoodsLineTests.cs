@@ -16,19 +16,6 @@ namespace Tests
             Choose("selWarehouse_No", "W01");
         }
 
-        private Action<Form> EnterSizes(params int[] quantities)
-        {
-            return dialog =>
-            {
-                DataTable sizes = ((SizeDetailForm)dialog).Quantities;
-                for (int i = 0; i < quantities.Length; i++)
-                {
-                    sizes.Rows[0]["S" + (i + 1)] = quantities[i];
-                }
-                AllControls(dialog).OfType<Button>().First(b => b.Text == "确定").PerformClick();
-            };
-        }
-
         [Fact]
         public void ParentGoodsNumberIsCheckedAndPricedByOption()
         {

@@ -153,6 +153,22 @@ namespace Tests
             };
         }
 
+        /// <summary>
+        /// Enters the first colour's size quantities in the size editor, then OK.
+        /// </summary>
+        protected static Action<Form> EnterSizes(params int[] quantities)
+        {
+            return dialog =>
+            {
+                DataTable sizes = ((SizeDetailForm)dialog).Quantities;
+                for (int i = 0; i < quantities.Length; i++)
+                {
+                    sizes.Rows[0]["S" + (i + 1)] = quantities[i];
+                }
+                AllControls(dialog).OfType<Button>().First(b => b.Text == "确定").PerformClick();
+            };
+        }
+
         protected static IEnumerable<Control> AllControls(Control parent)
         {
             foreach (Control child in parent.Controls)

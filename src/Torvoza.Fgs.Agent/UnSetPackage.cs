@@ -59,6 +59,9 @@ namespace Torvoza.Fgs.Agent
                     string[] head = kind == "Child" ? new[] { "UnSetPackageID", lineID, "ParentGoods_No" } : new[] { "UnSetPackageID", lineID };
                     InsertLines(tx, ds.Tables["UnSetPackage" + kind + "Goods"], lineID, head.Concat(Goods).ToArray(), id);
                     InsertLines(tx, ds.Tables["UnSetPackage" + kind + "Detail"], lineID, new[] { lineID, "ColorID" }.Concat(Sizes).ToArray(), id);
+                    // 尺码行只保存仍有货品行的
+                    tx.Execute("DELETE d FROM UnSetPackage" + kind + "Detail d LEFT JOIN UnSetPackage" + kind + "Goods g ON g." + lineID + " = d." + lineID
+                        + " WHERE LEFT(d." + lineID + ", 11) = @p0 AND g." + lineID + " IS NULL", id);
                 }
                 return id;
             });
