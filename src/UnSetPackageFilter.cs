@@ -21,7 +21,9 @@ namespace Torvoza.Eip
 
         public UnSetPackageFilter()
         {
-            TableLayoutPanel panel = new TableLayoutPanel { Dock = DockStyle.Fill, ColumnCount = 6, RowCount = 2 };
+            TableLayoutPanel panel = new TableLayoutPanel { Dock = DockStyle.Top, Height = 60, ColumnCount = 6, RowCount = 2 };
+            panel.RowStyles.Add(new RowStyle(SizeType.Absolute, 28F));
+            panel.RowStyles.Add(new RowStyle(SizeType.Absolute, 28F));
             cboPosted.DropDownStyle = ComboBoxStyle.DropDownList;
             cboPosted.Items.AddRange(new object[] { "全部", "已审核", "未审核" });
             cboPosted.SelectedIndex = 0;
