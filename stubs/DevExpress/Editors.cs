@@ -6,6 +6,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Utils;
 using DevExpress.XtraEditors.Controls;
@@ -13,41 +14,30 @@ using DevExpress.XtraEditors.Repository;
 
 namespace DevExpress.XtraEditors
 {
-    public enum ImageLocation { Default, TopLeft, TopCenter, TopRight, MiddleLeft, MiddleCenter, MiddleRight, BottomLeft, BottomCenter, BottomRight }
+    public enum ImageLocation { MiddleCenter }
 
-    /// <summary>Value comparisons shared by the editors and the grid: null, DBNull and "" are one empty value.</summary>
     internal static class EditValues
     {
         public static bool IsEmpty(object value) => value == null || value is DBNull || (value is string s && s.Length == 0);
 
         public static bool Same(object a, object b) => IsEmpty(a) ? IsEmpty(b) : !IsEmpty(b) && a.Equals(b);
 
-        public static bool ToBool(object value)
+        public static bool TryDecimal(object value, out decimal number) =>
+            decimal.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out number);
+
+        public static bool ToBool(object value) =>
+            value is bool b ? b : "true".Equals(value as string, StringComparison.OrdinalIgnoreCase) || (TryDecimal(value, out decimal number) && number != 0);
+
+        public static string ToText(object value)
         {
-            if (IsEmpty(value))
+            if (value is DateTime date)
             {
-                return false;
+                return date.ToString(date.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             }
-            if (value is bool b)
-            {
-                return b;
-            }
-            if (value is string s)
-            {
-                return s == "1" || s.Equals("true", StringComparison.OrdinalIgnoreCase);
-            }
-            try
-            {
-                return Convert.ToDecimal(value, CultureInfo.InvariantCulture) != 0;
-            }
-            catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException)
-            {
-                return false;
-            }
+            return IsEmpty(value) ? "" : Convert.ToString(value, CultureInfo.CurrentCulture);
         }
     }
 
-    /// <summary>A TextBox that can claim keys (Enter, Escape) that a dialog would otherwise take.</summary>
     internal class InnerTextBox : TextBox
     {
         public Func<Keys, bool> InputKey { get; set; }
@@ -55,38 +45,35 @@ namespace DevExpress.XtraEditors
         protected override bool IsInputKey(Keys keyData) => (InputKey != null && InputKey(keyData)) || base.IsInputKey(keyData);
     }
 
-    /// <summary>An editor: an outer control hosting one inner WinForms control, with a bindable EditValue.</summary>
-    [DefaultBindingProperty("EditValue")]
     public abstract class BaseEdit : Control
     {
-        private readonly RepositoryItem properties;
         private readonly List<IBindingList> followed = new List<IBindingList>();
+        private readonly ErrorProvider errorProvider = new ErrorProvider { BlinkStyle = ErrorBlinkStyle.NeverBlink };
         private object editValue;
         private bool showing;
         private bool writing;
-        private ErrorProvider errorProvider;
-        private string errorText = "";
 
         protected BaseEdit()
         {
-            properties = CreateRepositoryItem();
-            properties.OwnerEdit = this;
+            Properties = CreateRepositoryItem();
+            Properties.OwnerEdit = this;
             InnerControl = CreateInnerControl();
             InnerControl.Dock = DockStyle.Fill;
             InnerControl.KeyDown += (s, e) => OnInnerKeyDown(e);
-            InnerControl.KeyPress += (s, e) => OnKeyPress(e);
-            InnerControl.KeyUp += (s, e) => OnKeyUp(e);
-            InnerControl.DoubleClick += (s, e) => OnDoubleClick(e);
             Controls.Add(InnerControl);
             Size = new Size(100, 21);
             DataBindings.CollectionChanged += OnBindingsChanged;
+            Disposed += (s, e) =>
+            {
+                errorProvider.Dispose();
+                followed.ForEach(list => list.ListChanged -= OnBoundListChanged);
+            };
         }
 
         public event EventHandler EditValueChanged;
 
-        public RepositoryItem Properties => properties;
+        public RepositoryItem Properties { get; }
 
-        [Bindable(true)]
         public object EditValue
         {
             get => editValue;
@@ -95,7 +82,7 @@ namespace DevExpress.XtraEditors
 
         public override string Text
         {
-            get => InnerControl != null ? InnerControl.Text : base.Text;
+            get => InnerControl?.Text ?? base.Text;
             set
             {
                 if (InnerControl != null)
@@ -115,19 +102,9 @@ namespace DevExpress.XtraEditors
 
         public string ErrorText
         {
-            get => errorText;
-            set
-            {
-                errorText = value ?? "";
-                if (errorProvider == null && errorText.Length > 0)
-                {
-                    errorProvider = new ErrorProvider { BlinkStyle = ErrorBlinkStyle.NeverBlink };
-                }
-                errorProvider?.SetError(this, errorText);
-            }
+            get => errorProvider.GetError(this);
+            set => errorProvider.SetError(this, value ?? "");
         }
-
-        public override bool Focused => ContainsFocus;
 
         protected Control InnerControl { get; }
 
@@ -135,18 +112,14 @@ namespace DevExpress.XtraEditors
 
         protected abstract Control CreateInnerControl();
 
-        /// <summary>Shows a value in the inner control.</summary>
         protected abstract void ShowEditValue(object value);
 
-        /// <summary>Reads the value the inner control holds now.</summary>
         protected abstract object ReadInnerValue();
 
-        /// <summary>Applies the Properties (ReadOnly, ...) to the inner control.</summary>
         protected internal virtual void OnPropertiesChanged()
         {
         }
 
-        /// <summary>Called by the inner control when the user (or Text) changed its value.</summary>
         protected void InnerValueChanged()
         {
             if (!showing)
@@ -185,14 +158,12 @@ namespace DevExpress.XtraEditors
             {
                 IsModified = true;
             }
-            OnEditValueChanged(EventArgs.Empty);
+            EditValueChanged?.Invoke(this, EventArgs.Empty);
             if (!fromSource)
             {
                 WriteBindings();
             }
         }
-
-        protected virtual void OnEditValueChanged(EventArgs e) => EditValueChanged?.Invoke(this, e);
 
         /// <summary>
         /// A new EditValue binding has shown its source's value (Mono pushes it before the binding is
@@ -233,7 +204,7 @@ namespace DevExpress.XtraEditors
                 {
                     continue;
                 }
-                if (manager.Count == 0 || manager.Position < 0)
+                if (!HasCurrent(manager))
                 {
                     if (binding.PropertyName == "EditValue")
                     {
@@ -247,17 +218,17 @@ namespace DevExpress.XtraEditors
             }
         }
 
-        /// <summary>True when the value is what an EditValue binding's source holds: a display, not an edit.</summary>
+        private IEnumerable<Binding> EditValueBindings() =>
+            DataBindings.Cast<Binding>().Where(b => b.PropertyName == "EditValue" && b.BindingManagerBase != null);
+
+        private static bool HasCurrent(BindingManagerBase manager) => manager.Count > 0 && manager.Position >= 0;
+
         private bool IsSourceValue(object value)
         {
-            foreach (Binding binding in DataBindings)
+            foreach (Binding binding in EditValueBindings())
             {
-                if (binding.PropertyName != "EditValue" || binding.BindingManagerBase == null)
-                {
-                    continue;
-                }
                 BindingManagerBase manager = binding.BindingManagerBase;
-                if (manager.Count == 0 || manager.Position < 0)
+                if (!HasCurrent(manager))
                 {
                     if (EditValues.IsEmpty(value))
                     {
@@ -283,18 +254,13 @@ namespace DevExpress.XtraEditors
             writing = true;
             try
             {
-                foreach (Binding binding in DataBindings)
+                foreach (Binding binding in EditValueBindings().Where(b => HasCurrent(b.BindingManagerBase)))
                 {
-                    BindingManagerBase manager = binding.BindingManagerBase;
-                    if (binding.PropertyName != "EditValue" || manager == null || manager.Count == 0 || manager.Position < 0)
-                    {
-                        continue;
-                    }
                     try
                     {
                         binding.WriteValue();
                         // Not manager.EndCurrentEdit(): under Mono that stops the bindings from following later row changes.
-                        (manager.Current as IEditableObject)?.EndEdit();
+                        (binding.BindingManagerBase.Current as IEditableObject)?.EndEdit();
                     }
                     catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is ArgumentException)
                     {
@@ -308,7 +274,6 @@ namespace DevExpress.XtraEditors
             }
         }
 
-        /// <summary>Keys typed in the inner control: KeyDown first, then the editor's own keys.</summary>
         private void OnInnerKeyDown(KeyEventArgs e)
         {
             OnKeyDown(e);
@@ -320,11 +285,9 @@ namespace DevExpress.XtraEditors
 
         protected virtual void ProcessEditorKey(KeyEventArgs e)
         {
-            bool multiline = InnerControl is TextBox box && box.Multiline;
-            if (e.KeyData == Keys.Enter && EnterMoveNextControl && !multiline)
+            if (e.KeyData == Keys.Enter && EnterMoveNextControl && !(InnerControl is TextBox box && box.Multiline))
             {
-                Control top = (Control)FindForm() ?? Parent;
-                top?.SelectNextControl(InnerControl, true, true, true, true);
+                ((Control)FindForm() ?? Parent)?.SelectNextControl(InnerControl, true, true, true, true);
                 e.Handled = true;
                 e.SuppressKeyPress = true;
             }
@@ -341,26 +304,11 @@ namespace DevExpress.XtraEditors
             base.OnTabStopChanged(e);
             InnerControl.TabStop = TabStop;
         }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                errorProvider?.Dispose();
-                followed.ForEach(list => list.ListChanged -= OnBoundListChanged);
-                followed.Clear();
-            }
-            base.Dispose(disposing);
-        }
     }
 
     public class TextEdit : BaseEdit
     {
-        public new RepositoryItemTextEdit Properties => (RepositoryItemTextEdit)base.Properties;
-
-        protected TextBox TextBox => (TextBox)InnerControl;
-
-        protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemTextEdit();
+        protected override RepositoryItem CreateRepositoryItem() => new RepositoryItem();
 
         protected override Control CreateInnerControl()
         {
@@ -370,32 +318,18 @@ namespace DevExpress.XtraEditors
             return box;
         }
 
-        protected override void ShowEditValue(object value) => TextBox.Text = FormatEditValue(value);
+        protected override void ShowEditValue(object value) => InnerControl.Text = EditValues.ToText(value);
 
-        protected virtual string FormatEditValue(object value) =>
-            EditValues.IsEmpty(value) ? "" : Convert.ToString(value, CultureInfo.CurrentCulture);
+        protected override object ReadInnerValue() => InnerControl.Text;
 
-        protected override object ReadInnerValue() => TextBox.Text;
+        protected internal override void OnPropertiesChanged() => ((TextBox)InnerControl).ReadOnly = Properties.ReadOnly;
 
-        protected internal override void OnPropertiesChanged() => TextBox.ReadOnly = Properties.ReadOnly;
-
-        /// <summary>A single-line editor keeps the text box's height, however tall its cell.</summary>
-        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
-        {
-            if (InnerControl is TextBox box && !box.Multiline)
-            {
-                height = box.PreferredHeight;
-            }
-            base.SetBoundsCore(x, y, width, height, specified);
-        }
+        protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified) =>
+            base.SetBoundsCore(x, y, width, InnerControl is TextBox box && !box.Multiline ? box.PreferredHeight : height, specified);
     }
 
     public class MemoEdit : TextEdit
     {
-        public new RepositoryItemMemoEdit Properties => (RepositoryItemMemoEdit)base.Properties;
-
-        protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemMemoEdit();
-
         protected override Control CreateInnerControl()
         {
             TextBox box = (TextBox)base.CreateInnerControl();
@@ -406,11 +340,8 @@ namespace DevExpress.XtraEditors
         }
     }
 
-    /// <summary>A text box with one small button per EditorButton; a click or the button's shortcut raises ButtonClick.</summary>
     public class ButtonEdit : TextEdit
     {
-        private readonly Collection<Button> buttonControls = new Collection<Button>();
-
         public event ButtonPressedEventHandler ButtonClick;
 
         public new RepositoryItemButtonEdit Properties => (RepositoryItemButtonEdit)base.Properties;
@@ -419,77 +350,49 @@ namespace DevExpress.XtraEditors
 
         public void PerformClick(EditorButton button) => OnClickButton(button);
 
-        protected virtual void OnClickButton(EditorButton button) => ButtonClick?.Invoke(this, new ButtonPressedEventArgs(button));
+        protected virtual void OnClickButton(EditorButton button) => ButtonClick?.Invoke(this, new ButtonPressedEventArgs());
 
         protected override void ProcessEditorKey(KeyEventArgs e)
         {
-            foreach (EditorButton button in Properties.Buttons)
+            EditorButton pressed = Properties.Buttons.FirstOrDefault(b => b.Enabled && b.Shortcut?.Key == e.KeyData);
+            if (pressed == null)
             {
-                if (button.Visible && button.Enabled && button.Shortcut != null && button.Shortcut.IsExist && button.Shortcut.Key == e.KeyData)
-                {
-                    e.Handled = true;
-                    e.SuppressKeyPress = true;
-                    OnClickButton(button);
-                    return;
-                }
+                base.ProcessEditorKey(e);
+                return;
             }
-            base.ProcessEditorKey(e);
+            e.Handled = true;
+            e.SuppressKeyPress = true;
+            OnClickButton(pressed);
         }
 
         protected internal override void OnPropertiesChanged()
         {
             base.OnPropertiesChanged();
-            foreach (Button old in buttonControls)
+            foreach (Button old in Controls.OfType<Button>().ToList())
             {
                 Controls.Remove(old);
                 old.Dispose();
             }
-            buttonControls.Clear();
             foreach (EditorButton button in Properties.Buttons)
             {
-                if (!button.Visible)
-                {
-                    continue;
-                }
                 Button control = new Button
                 {
-                    Text = button.Kind == ButtonPredefines.Glyph || button.Caption.Length > 0 ? button.Caption : Glyph(button.Kind),
-                    Image = button.Image,
-                    Width = button.Width > 0 ? button.Width : 20,
-                    Dock = button.IsLeft ? DockStyle.Left : DockStyle.Right,
+                    Text = "...",
+                    Width = 20,
+                    Dock = DockStyle.Right,
                     Enabled = button.Enabled,
                     TabStop = false,
                     FlatStyle = FlatStyle.Flat,
-                    Padding = Padding.Empty,
-                    Font = new Font(FontFamily.GenericSansSerif, 7f),
-                    Tag = button
+                    Font = new Font(FontFamily.GenericSansSerif, 7f)
                 };
-                button.Appearance?.ApplyTo(control);
                 control.Click += (s, e) => OnClickButton(button);
-                buttonControls.Add(control);
                 Controls.Add(control);
             }
         }
-
-        private static string Glyph(ButtonPredefines kind) => kind switch
-        {
-            ButtonPredefines.Combo or ButtonPredefines.DropDown or ButtonPredefines.Down => "v",
-            ButtonPredefines.Up => "^",
-            ButtonPredefines.Left => "<",
-            ButtonPredefines.Right => ">",
-            ButtonPredefines.Plus => "+",
-            ButtonPredefines.Minus => "-",
-            ButtonPredefines.OK => "OK",
-            ButtonPredefines.Close or ButtonPredefines.Delete or ButtonPredefines.Clear => "x",
-            _ => "..."
-        };
     }
 
-    /// <summary>A date editor: EditValue is a DateTime or null, shown as yyyy-MM-dd; the combo button drops a calendar.</summary>
     public class DateEdit : ButtonEdit
     {
-        private ToolStripDropDown popup;
-
         public DateEdit()
         {
             InnerControl.Leave += (s, e) => RefreshDisplay();
@@ -497,104 +400,30 @@ namespace DevExpress.XtraEditors
 
         public new RepositoryItemDateEdit Properties => (RepositoryItemDateEdit)base.Properties;
 
-        public DateTime DateTime
-        {
-            get
-            {
-                if (EditValue is DateTime date)
-                {
-                    return date;
-                }
-                return DateTime.TryParse(Convert.ToString(EditValue, CultureInfo.CurrentCulture), out DateTime parsed) ? parsed : DateTime.MinValue;
-            }
-            set => EditValue = value;
-        }
+        public DateTime DateTime => EditValue is DateTime date ? date : DateTime.MinValue;
 
         protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemDateEdit();
 
-        protected override string FormatEditValue(object value) =>
-            value is DateTime date ? date.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture) : base.FormatEditValue(value);
-
         protected override object ReadInnerValue()
         {
-            string text = TextBox.Text.Trim();
+            string text = InnerControl.Text.Trim();
             if (text.Length == 0)
             {
                 return null;
             }
-            if (DateTime.TryParseExact(text, new[] { "yyyy-MM-dd", "yyyy-M-d", "yyyyMMdd", "yyyy/M/d" }, CultureInfo.InvariantCulture, DateTimeStyles.None, out DateTime date)
-                || DateTime.TryParse(text, CultureInfo.CurrentCulture, DateTimeStyles.None, out date))
+            if (DateTime.TryParse(text, out DateTime date) || DateTime.TryParseExact(text, "yyyyMMdd", null, DateTimeStyles.None, out date))
             {
                 return date;
             }
             return EditValue;
         }
-
-        protected override void ProcessEditorKey(KeyEventArgs e)
-        {
-            if (e.KeyData == Keys.F4 || e.KeyData == (Keys.Alt | Keys.Down))
-            {
-                e.Handled = true;
-                ShowPopup();
-                return;
-            }
-            base.ProcessEditorKey(e);
-        }
-
-        protected override void OnClickButton(EditorButton button)
-        {
-            if (button.Kind == ButtonPredefines.Combo || button.Kind == ButtonPredefines.DropDown)
-            {
-                ShowPopup();
-            }
-            base.OnClickButton(button);
-        }
-
-        /// <summary>Drops a MonthCalendar under the editor; picking a day sets EditValue.</summary>
-        public void ShowPopup()
-        {
-            if (Properties.ReadOnly || !IsHandleCreated)
-            {
-                return;
-            }
-            MonthCalendar calendar = new MonthCalendar { MaxSelectionCount = 1 };
-            if (EditValue is DateTime current)
-            {
-                calendar.SetDate(current);
-            }
-            popup?.Dispose();
-            popup = new ToolStripDropDown { Padding = Padding.Empty };
-            popup.Items.Add(new ToolStripControlHost(calendar) { Margin = Padding.Empty, Padding = Padding.Empty });
-            calendar.DateSelected += (s, e) =>
-            {
-                EditValue = e.Start.Date;
-                popup.Close();
-            };
-            popup.Show(this, new Point(0, Height));
-        }
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                popup?.Dispose();
-            }
-            base.Dispose(disposing);
-        }
     }
 
-    /// <summary>A check box editor: EditValue is a bool (DBNull and null show unchecked).</summary>
     public class CheckEdit : BaseEdit
     {
-        public event EventHandler CheckedChanged;
-
         public new RepositoryItemCheckEdit Properties => (RepositoryItemCheckEdit)base.Properties;
 
-        public bool Checked
-        {
-            get => CheckBox.Checked;
-            set => EditValue = value;
-        }
+        public bool Checked => CheckBox.Checked;
 
         private CheckBox CheckBox => (CheckBox)InnerControl;
 
@@ -603,11 +432,7 @@ namespace DevExpress.XtraEditors
         protected override Control CreateInnerControl()
         {
             CheckBox box = new CheckBox();
-            box.CheckedChanged += (s, e) =>
-            {
-                InnerValueChanged();
-                CheckedChanged?.Invoke(this, EventArgs.Empty);
-            };
+            box.CheckedChanged += (s, e) => InnerValueChanged();
             return box;
         }
 
@@ -641,50 +466,29 @@ namespace DevExpress.XtraEditors
     {
     }
 
-    public class XtraForm : Form
-    {
-    }
-
-    /// <summary>The modal message box that XtraMessageBox.Show opens; tests find it in Application.OpenForms.</summary>
     public class XtraMessageBoxForm : Form
     {
-        public XtraMessageBoxForm(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
+        public XtraMessageBoxForm(string text, string caption, MessageBoxButtons buttons, MessageBoxDefaultButton defaultButton)
         {
             Message = text ?? "";
             Text = caption ?? "";
-            MessageIcon = icon;
             FormBorderStyle = FormBorderStyle.FixedDialog;
-            MaximizeBox = false;
-            MinimizeBox = false;
-            ShowInTaskbar = false;
             StartPosition = FormStartPosition.CenterParent;
-            int left = 16;
-            Label label = new Label { Text = Message, AutoSize = true, MaximumSize = new Size(420, 0), Location = new Point(left, 20) };
-            Controls.Add(label);
+            Answers = Array.AsReadOnly(buttons == MessageBoxButtons.YesNo ? new[] { DialogResult.Yes, DialogResult.No } : new[] { DialogResult.OK });
+            Button[] controls = Answers.Select(answer => new Button { Text = "&" + answer, DialogResult = answer }).ToArray();
             FlowLayoutPanel bar = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 40, Padding = new Padding(6) };
-            DialogResult[] answers = AnswersOf(buttons);
-            Answers = Array.AsReadOnly(answers);
-            Button[] controls = new Button[answers.Length];
-            for (int i = answers.Length - 1; i >= 0; i--)
-            {
-                controls[i] = new Button { Text = TextOf(answers[i]), DialogResult = answers[i], Width = 80 };
-                bar.Controls.Add(controls[i]);
-                if (answers[i] == DialogResult.Cancel || answers[i] == DialogResult.No || answers.Length == 1)
-                {
-                    CancelButton = controls[i];
-                }
-            }
+            bar.Controls.AddRange(controls.Reverse().ToArray());
+            Label label = new Label { Text = Message, AutoSize = true, MaximumSize = new Size(420, 0), Location = new Point(16, 20) };
+            Controls.Add(label);
             Controls.Add(bar);
-            int index = defaultButton == MessageBoxDefaultButton.Button3 ? 2 : defaultButton == MessageBoxDefaultButton.Button2 ? 1 : 0;
-            Button accept = controls[Math.Min(index, controls.Length - 1)];
-            AcceptButton = accept;
-            ActiveControl = accept;
+            CancelButton = controls.Last();
+            AcceptButton = defaultButton == MessageBoxDefaultButton.Button2 ? controls.Last() : controls[0];
+            ActiveControl = (Button)AcceptButton;
             Size preferred = label.PreferredSize;
-            ClientSize = new Size(Math.Max(left + preferred.Width + 24, answers.Length * 88 + 24), Math.Max(preferred.Height, 32) + 40 + 44);
+            ClientSize = new Size(Math.Max(preferred.Width + 40, 200), Math.Max(preferred.Height, 32) + 84);
         }
 
         public string Message { get; }
-        public MessageBoxIcon MessageIcon { get; }
         public ReadOnlyCollection<DialogResult> Answers { get; }
 
         public void Answer(DialogResult result)
@@ -695,35 +499,16 @@ namespace DevExpress.XtraEditors
                 Close();
             }
         }
-
-        private static DialogResult[] AnswersOf(MessageBoxButtons buttons) => buttons switch
-        {
-            MessageBoxButtons.OKCancel => new[] { DialogResult.OK, DialogResult.Cancel },
-            MessageBoxButtons.AbortRetryIgnore => new[] { DialogResult.Abort, DialogResult.Retry, DialogResult.Ignore },
-            MessageBoxButtons.YesNoCancel => new[] { DialogResult.Yes, DialogResult.No, DialogResult.Cancel },
-            MessageBoxButtons.YesNo => new[] { DialogResult.Yes, DialogResult.No },
-            MessageBoxButtons.RetryCancel => new[] { DialogResult.Retry, DialogResult.Cancel },
-            _ => new[] { DialogResult.OK }
-        };
-
-        private static string TextOf(DialogResult result) => result == DialogResult.OK ? "OK" : "&" + result;
     }
 
     public static class XtraMessageBox
     {
-        public static DialogResult Show(string text) => Show(text, "");
-
-        public static DialogResult Show(string text, string caption) => Show(text, caption, MessageBoxButtons.OK);
-
-        public static DialogResult Show(string text, string caption, MessageBoxButtons buttons) =>
-            Show(text, caption, buttons, MessageBoxIcon.None);
-
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon) =>
             Show(text, caption, buttons, icon, MessageBoxDefaultButton.Button1);
 
         public static DialogResult Show(string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon, MessageBoxDefaultButton defaultButton)
         {
-            using (XtraMessageBoxForm form = new XtraMessageBoxForm(text, caption, buttons, icon, defaultButton))
+            using (XtraMessageBoxForm form = new XtraMessageBoxForm(text, caption, buttons, defaultButton))
             {
                 return form.ShowDialog();
             }
@@ -733,92 +518,43 @@ namespace DevExpress.XtraEditors
 
 namespace DevExpress.XtraEditors.Controls
 {
-    public enum ButtonPredefines { Close, Right, Left, Up, Down, Ellipsis, OK, Plus, Minus, Delete, Undo, Redo, Search, Clear, Combo, DropDown, Glyph }
+    public enum ButtonPredefines { Ellipsis, Combo }
 
-    public enum BorderStyles { NoBorder, Simple, Flat, HotFlat, UltraFlat, Style3D, Office2003, Default }
+    public enum BorderStyles { NoBorder, Default }
 
-    /// <summary>One button of a ButtonEdit; changing it redraws the editor.</summary>
     public class EditorButton
     {
-        private ButtonPredefines kind;
-        private string caption = "";
         private bool enabled = true;
-        private bool visible = true;
-        private KeyShortcut shortcut = KeyShortcut.Empty;
 
         public EditorButton()
-            : this(ButtonPredefines.Ellipsis)
         {
         }
 
         public EditorButton(ButtonPredefines kind)
         {
-            this.kind = kind;
         }
 
         public EditorButton(ButtonPredefines kind, string caption, int width, bool enabled, bool visible, bool isLeft,
             ImageLocation imageLocation, Image image, KeyShortcut shortcut, SerializableAppearanceObject appearance,
             string toolTip, object tag, object superTip, bool enableImageTransparency)
         {
-            this.kind = kind;
-            this.caption = caption ?? "";
-            Width = width;
             this.enabled = enabled;
-            this.visible = visible;
-            IsLeft = isLeft;
-            ImageLocation = imageLocation;
-            Image = image;
-            this.shortcut = shortcut ?? KeyShortcut.Empty;
-            Appearance = appearance;
-            ToolTip = toolTip ?? "";
-            Tag = tag;
-        }
-
-        public ButtonPredefines Kind
-        {
-            get => kind;
-            set => Set(ref kind, value);
-        }
-
-        public string Caption
-        {
-            get => caption;
-            set => Set(ref caption, value ?? "");
+            Shortcut = shortcut;
         }
 
         public bool Enabled
         {
             get => enabled;
-            set => Set(ref enabled, value);
+            set
+            {
+                enabled = value;
+                Owner?.NotifyChanged();
+            }
         }
 
-        public bool Visible
-        {
-            get => visible;
-            set => Set(ref visible, value);
-        }
+        internal KeyShortcut Shortcut { get; }
 
-        public KeyShortcut Shortcut
-        {
-            get => shortcut;
-            set => shortcut = value ?? KeyShortcut.Empty;
-        }
-
-        public int Width { get; set; } = -1;
-        public bool IsLeft { get; set; }
-        public ImageLocation ImageLocation { get; set; }
-        public Image Image { get; set; }
-        public SerializableAppearanceObject Appearance { get; set; }
-        public string ToolTip { get; set; } = "";
-        public object Tag { get; set; }
-
-        internal EditorButtonCollection Collection { get; set; }
-
-        private void Set<T>(ref T field, T value)
-        {
-            field = value;
-            Collection?.Changed();
-        }
+        internal RepositoryItem Owner { get; set; }
     }
 
     public class EditorButtonCollection : Collection<EditorButton>
@@ -834,49 +570,20 @@ namespace DevExpress.XtraEditors.Controls
         {
             foreach (EditorButton button in buttons)
             {
-                Items.Add(button);
-                button.Collection = this;
+                Add(button);
             }
-            Changed();
         }
-
-        internal void Changed() => owner.NotifyChanged();
 
         protected override void InsertItem(int index, EditorButton item)
         {
             base.InsertItem(index, item);
-            item.Collection = this;
-            Changed();
-        }
-
-        protected override void SetItem(int index, EditorButton item)
-        {
-            base.SetItem(index, item);
-            item.Collection = this;
-            Changed();
-        }
-
-        protected override void RemoveItem(int index)
-        {
-            base.RemoveItem(index);
-            Changed();
-        }
-
-        protected override void ClearItems()
-        {
-            base.ClearItems();
-            Changed();
+            item.Owner = owner;
+            owner.NotifyChanged();
         }
     }
 
     public class ButtonPressedEventArgs : EventArgs
     {
-        public ButtonPressedEventArgs(EditorButton button)
-        {
-            Button = button;
-        }
-
-        public EditorButton Button { get; }
     }
 
     public delegate void ButtonPressedEventHandler(object sender, ButtonPressedEventArgs e);
@@ -898,11 +605,9 @@ namespace DevExpress.XtraEditors.Controls
 
 namespace DevExpress.XtraEditors.Repository
 {
-    /// <summary>An editor's settings; inside BeginInit/EndInit changes reach the editor at EndInit.</summary>
     public class RepositoryItem : Component, ISupportInitialize
     {
         private bool readOnly;
-        private int initCount;
 
         public bool ReadOnly
         {
@@ -916,35 +621,16 @@ namespace DevExpress.XtraEditors.Repository
 
         internal BaseEdit OwnerEdit { get; set; }
 
-        public void BeginInit() => initCount++;
-
-        public void EndInit()
+        public void BeginInit()
         {
-            if (initCount > 0)
-            {
-                initCount--;
-            }
-            NotifyChanged();
         }
 
-        internal void NotifyChanged()
-        {
-            if (initCount == 0)
-            {
-                OwnerEdit?.OnPropertiesChanged();
-            }
-        }
+        public void EndInit() => NotifyChanged();
+
+        internal void NotifyChanged() => OwnerEdit?.OnPropertiesChanged();
     }
 
-    public class RepositoryItemTextEdit : RepositoryItem
-    {
-    }
-
-    public class RepositoryItemMemoEdit : RepositoryItemTextEdit
-    {
-    }
-
-    public class RepositoryItemButtonEdit : RepositoryItemTextEdit
+    public class RepositoryItemButtonEdit : RepositoryItem
     {
         public RepositoryItemButtonEdit()
         {
@@ -954,13 +640,9 @@ namespace DevExpress.XtraEditors.Repository
         public EditorButtonCollection Buttons { get; }
     }
 
-    public class RepositoryItemTimeEdit : RepositoryItemButtonEdit
-    {
-    }
-
     public class RepositoryItemDateEdit : RepositoryItemButtonEdit
     {
-        public RepositoryItemTimeEdit CalendarTimeProperties { get; } = new RepositoryItemTimeEdit();
+        public RepositoryItemButtonEdit CalendarTimeProperties { get; } = new RepositoryItemButtonEdit();
     }
 
     public class RepositoryItemCheckEdit : RepositoryItem
@@ -978,8 +660,7 @@ namespace DevExpress.XtraEditors.Repository
         }
     }
 
-    /// <summary>Shows grid cells as links in LinkColor.</summary>
-    public class RepositoryItemHyperLinkEdit : RepositoryItemTextEdit
+    public class RepositoryItemHyperLinkEdit : RepositoryItem
     {
         public Color LinkColor { get; set; } = Color.Blue;
     }

@@ -2,13 +2,11 @@
 // (the form and the Torvoza framework); it is not the vendor's code. The grid: a DataGridView
 // in virtual mode shows the rows; the view keeps focus, selection and its own cell editor.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
-using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using DevExpress.Data;
@@ -19,7 +17,6 @@ using DevExpress.XtraEditors.Repository;
 using DevExpress.XtraGrid.Columns;
 using DevExpress.XtraGrid.Views.Base;
 using DevExpress.XtraGrid.Views.Grid;
-using DevExpress.XtraGrid.Views.Grid.ViewInfo;
 
 namespace DevExpress.XtraGrid
 {
@@ -33,41 +30,30 @@ namespace DevExpress.XtraGrid
 
         public GridControl()
         {
-            Grid = new GridBox { Dock = DockStyle.Fill };
-            Footer = new Label { Dock = DockStyle.Bottom, Height = 20, Visible = false, TextAlign = ContentAlignment.MiddleLeft, BorderStyle = BorderStyle.FixedSingle };
             Controls.Add(Grid);
             Controls.Add(Footer);
-            ViewCollection = new ViewRepositoryCollection();
+            Disposed += (s, e) => errors.Dispose();
         }
 
         public event EventHandler DataSourceChanged;
 
-        public ViewRepositoryCollection ViewCollection { get; }
+        public List<BaseView> ViewCollection { get; } = new List<BaseView>();
 
         public BaseView MainView
         {
             get => mainView;
             set
             {
-                if (mainView == value)
-                {
-                    return;
-                }
                 mainView = value;
-                Grid.View = value as ColumnView;
+                Grid.View = value as GridView;
                 if (value != null)
                 {
-                    if (!ViewCollection.Contains(value))
-                    {
-                        ViewCollection.Add(value);
-                    }
                     value.GridControl = this;
                     value.SetDataSource(dataSource);
                 }
             }
         }
 
-        /// <summary>A DataTable or DataView; every assignment rebinds the main view and raises DataSourceChanged.</summary>
         public object DataSource
         {
             get => dataSource;
@@ -75,55 +61,29 @@ namespace DevExpress.XtraGrid
             {
                 dataSource = value;
                 mainView?.SetDataSource(value);
-                OnDataSourceChanged(EventArgs.Empty);
+                DataSourceChanged?.Invoke(this, EventArgs.Empty);
             }
         }
 
         public override bool Focused => ContainsFocus;
 
-        internal GridBox Grid { get; }
+        internal GridBox Grid { get; } = new GridBox { Dock = DockStyle.Fill };
 
-        internal Label Footer { get; }
+        internal Label Footer { get; } = new Label { Dock = DockStyle.Bottom, Height = 20, Visible = false, BorderStyle = BorderStyle.FixedSingle };
 
         public void BeginInit() => SuspendLayout();
 
         public void EndInit() => ResumeLayout();
 
-        protected virtual void OnDataSourceChanged(EventArgs e) => DataSourceChanged?.Invoke(this, e);
-
         protected override void OnLeave(EventArgs e)
         {
-            (mainView as ColumnView)?.PostEditor();
+            (mainView as GridView)?.PostEditor();
             base.OnLeave(e);
         }
 
-        internal void ShowError(Control control, string text) => errors.SetError(control, text ?? "");
-
-        protected override void Dispose(bool disposing)
-        {
-            if (disposing)
-            {
-                errors.Dispose();
-            }
-            base.Dispose(disposing);
-        }
+        internal void ShowError(Control control, string text) => errors.SetError(control, text);
     }
 
-    public class ViewRepositoryCollection : Collection<BaseView>
-    {
-        public void AddRange(BaseView[] views)
-        {
-            foreach (BaseView view in views)
-            {
-                if (!Contains(view))
-                {
-                    Add(view);
-                }
-            }
-        }
-    }
-
-    /// <summary>The display: read only, virtual mode; keys and clicks go to the view.</summary>
     internal sealed class GridBox : DataGridView
     {
         public GridBox()
@@ -132,22 +92,26 @@ namespace DevExpress.XtraGrid
             ReadOnly = true;
             AllowUserToAddRows = false;
             AllowUserToDeleteRows = false;
-            AllowUserToResizeRows = false;
             AutoGenerateColumns = false;
             EditMode = DataGridViewEditMode.EditProgrammatically;
             SelectionMode = DataGridViewSelectionMode.FullRowSelect;
             MultiSelect = false;
-            RowHeadersWidth = 20;
             StandardTab = true;
-            BackgroundColor = SystemColors.Window;
+            CellValueNeeded += (s, e) => View?.OnCellValueNeeded(e);
+            CellFormatting += (s, e) => View?.OnCellFormatting(e);
+            CurrentCellChanged += (s, e) => View?.OnGridCurrentCellChanged();
+            CellMouseClick += (s, e) => View?.OnGridCellClick(e);
+            CellMouseDoubleClick += (s, e) => View?.OnGridCellDoubleClick(e);
+            Scroll += (s, e) => View?.PlaceEditor();
+            ColumnWidthChanged += (s, e) => View?.PlaceEditor();
         }
 
-        public ColumnView View { get; set; }
+        public GridView View { get; set; }
 
         protected override bool IsInputKey(Keys keyData)
         {
             Keys key = keyData & Keys.KeyCode;
-            return key == Keys.Enter || key == Keys.Escape || key == Keys.F2 || base.IsInputKey(keyData);
+            return key == Keys.Enter || key == Keys.Escape || base.IsInputKey(keyData);
         }
 
         protected override void OnKeyDown(KeyEventArgs e)
@@ -173,56 +137,14 @@ namespace DevExpress.XtraGrid
             View?.OnGridMouseDown();
             base.OnMouseDown(e);
         }
-
-        protected override void OnCellValueNeeded(DataGridViewCellValueEventArgs e)
-        {
-            base.OnCellValueNeeded(e);
-            View?.OnCellValueNeeded(e);
-        }
-
-        protected override void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
-        {
-            base.OnCellFormatting(e);
-            View?.OnCellFormatting(e);
-        }
-
-        protected override void OnCurrentCellChanged(EventArgs e)
-        {
-            base.OnCurrentCellChanged(e);
-            View?.OnGridCurrentCellChanged();
-        }
-
-        protected override void OnCellMouseClick(DataGridViewCellMouseEventArgs e)
-        {
-            base.OnCellMouseClick(e);
-            View?.OnGridCellClick(e);
-        }
-
-        protected override void OnCellMouseDoubleClick(DataGridViewCellMouseEventArgs e)
-        {
-            base.OnCellMouseDoubleClick(e);
-            View?.OnGridCellDoubleClick(e);
-        }
-
-        protected override void OnScroll(ScrollEventArgs e)
-        {
-            base.OnScroll(e);
-            View?.PlaceEditor();
-        }
-
-        protected override void OnColumnWidthChanged(DataGridViewColumnEventArgs e)
-        {
-            base.OnColumnWidthChanged(e);
-            View?.PlaceEditor();
-        }
     }
 }
 
 namespace DevExpress.XtraGrid.Views.Base
 {
-    public enum ShowButtonModeEnum { Default, ShowAlways, ShowForFocusedRow, ShowForFocusedCell, ShowOnlyInEditor }
+    public enum ShowButtonModeEnum { Default, ShowAlways }
 
-    public enum ShowFilterPanelMode { Default, ShowAlways, Never }
+    public enum ShowFilterPanelMode { Default, Never }
 
     public abstract class BaseView : Component, ISupportInitialize
     {
@@ -235,10 +157,6 @@ namespace DevExpress.XtraGrid.Views.Base
             get => gridControl;
             set
             {
-                if (gridControl == value)
-                {
-                    return;
-                }
                 gridControl = value;
                 if (value != null && value.MainView != this)
                 {
@@ -247,31 +165,54 @@ namespace DevExpress.XtraGrid.Views.Base
             }
         }
 
-        protected bool IsInitializing { get; private set; }
+        public void BeginInit()
+        {
+        }
 
-        public virtual void BeginInit() => IsInitializing = true;
-
-        public virtual void EndInit() => IsInitializing = false;
+        public void EndInit()
+        {
+        }
 
         internal abstract void SetDataSource(object dataSource);
     }
 
+    public class FocusedRowChangedEventArgs : EventArgs
+    {
+    }
+
+    public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
+
+    public class CellValueChangedEventArgs : EventArgs
+    {
+        public CellValueChangedEventArgs(GridColumn column, object value)
+        {
+            Column = column;
+            Value = value;
+        }
+
+        public GridColumn Column { get; }
+        public object Value { get; }
+    }
+
+    public delegate void CellValueChangedEventHandler(object sender, CellValueChangedEventArgs e);
+}
+
+namespace DevExpress.XtraGrid.Views.Grid
+{
     /// <summary>
     /// Rows by handle over the view's own DataView of the bound table (a handle is the row's index
     /// in that DataView), with focus, selection, a row filter and a cell editor.
     /// </summary>
-    public class ColumnView : BaseView
+    public class GridView : BaseView
     {
-        private DataTable table;
+        private readonly HashSet<DataRow> selection = new HashSet<DataRow>();
         private DataView view;
         private int focusedRow = GridControl.InvalidRowHandle;
         private DataRow focusedDataRow;
         private GridColumn focusedColumn;
-        private readonly HashSet<DataRow> selection = new HashSet<DataRow>();
-        private string sourceFilter = "";
         private string activeFilter = "";
         private string pendingFilter;
-        private Control editor;
+        private TextBox editor;
         private DataRow editRow;
         private GridColumn editColumn;
         private bool validating;
@@ -279,7 +220,7 @@ namespace DevExpress.XtraGrid.Views.Base
         private int mouseDownRow = GridControl.InvalidRowHandle;
         private DateTime editorOpenedByClick = DateTime.MinValue;
 
-        public ColumnView()
+        public GridView()
         {
             Columns = new GridColumnCollection(this);
         }
@@ -314,13 +255,12 @@ namespace DevExpress.XtraGrid.Views.Base
             set
             {
                 int target = RowCount == 0 || value < 0 ? GridControl.InvalidRowHandle : Math.Min(value, RowCount - 1);
-                if (target == focusedRow && GetDataRow(target) == focusedDataRow)
+                if (target != focusedRow || GetDataRow(target) != focusedDataRow)
                 {
-                    return;
+                    LeaveEditor();
+                    selection.Clear();
+                    MoveFocus(target);
                 }
-                LeaveEditor();
-                selection.Clear();
-                MoveFocus(target);
             }
         }
 
@@ -329,61 +269,36 @@ namespace DevExpress.XtraGrid.Views.Base
             get => focusedColumn;
             set
             {
-                if (value == focusedColumn)
+                if (value != focusedColumn)
                 {
-                    return;
+                    LeaveEditor();
+                    focusedColumn = value;
+                    SyncCurrentCell();
                 }
-                LeaveEditor();
-                focusedColumn = value;
-                SyncCurrentCell();
             }
         }
 
-        /// <summary>A row filter in DataView syntax; while an editor is open it applies once the edit ends.</summary>
         public string ActiveFilterString
         {
             get => pendingFilter ?? activeFilter;
             set
             {
-                value = value ?? "";
-                if (value == ActiveFilterString)
-                {
-                    return;
-                }
-                if (editor != null)
-                {
-                    pendingFilter = value;
-                    return;
-                }
-                pendingFilter = null;
-                activeFilter = value;
-                ApplyFilter();
+                pendingFilter = value ?? "";
+                ApplyPendingFilter();
             }
         }
 
         public bool IsEditing => editor != null;
 
-        /// <summary>The open editor's value, converted to the column's type where possible.</summary>
         public object EditingValue
         {
-            get
-            {
-                if (editor is CheckBox check)
-                {
-                    return check.Checked;
-                }
-                return editor != null ? ConvertText(editor.Text, editColumn) : null;
-            }
+            get => editor == null ? null : ConvertText(editor.Text, editColumn.DataType);
             set
             {
                 ShowEditor();
-                if (editor is CheckBox check)
+                if (editor != null)
                 {
-                    check.Checked = EditValues.ToBool(value);
-                }
-                else if (editor != null)
-                {
-                    editor.Text = EditText(value);
+                    editor.Text = EditValues.ToText(value);
                 }
             }
         }
@@ -392,7 +307,7 @@ namespace DevExpress.XtraGrid.Views.Base
 
         private GridBox Grid => GridControl?.MainView == this ? GridControl.Grid : null;
 
-        public bool IsValidRowHandle(int rowHandle) => view != null && rowHandle >= 0 && rowHandle < view.Count;
+        public bool IsValidRowHandle(int rowHandle) => rowHandle >= 0 && rowHandle < RowCount;
 
         public DataRow GetDataRow(int rowHandle) => IsValidRowHandle(rowHandle) ? view[rowHandle].Row : null;
 
@@ -404,46 +319,30 @@ namespace DevExpress.XtraGrid.Views.Base
 
         public object GetFocusedRowCellValue(string fieldName) => GetRowCellValue(focusedRow, fieldName);
 
-        public void SetRowCellValue(int rowHandle, string fieldName, object value) => SetRowCellValue(rowHandle, Columns[fieldName], value);
-
-        public void SetRowCellValue(int rowHandle, GridColumn column, object value)
+        public void SetRowCellValue(int rowHandle, string fieldName, object value)
         {
             DataRow row = GetDataRow(rowHandle);
-            if (row == null || column == null)
+            GridColumn column = Columns[fieldName];
+            if (row != null && column != null)
             {
-                return;
+                row[column.FieldName] = value ?? DBNull.Value;
+                CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(column, value));
             }
-            row[column.FieldName] = value ?? DBNull.Value;
-            OnCellValueChanged(new CellValueChangedEventArgs(rowHandle, column, value));
         }
 
-        /// <summary>The cell's text as shown: the column's DisplayFormat, dates as yyyy-MM-dd; "" for an invalid handle.</summary>
-        public virtual string GetRowCellDisplayText(int rowHandle, GridColumn column)
+        public string GetRowCellDisplayText(int rowHandle, GridColumn column)
         {
             object value = CellValue(GetDataRow(rowHandle), column);
-            if (EditValues.IsEmpty(value))
+            if (EditValues.IsEmpty(value) || column.DisplayFormat.FormatType == FormatType.None)
             {
-                return "";
+                return EditValues.ToText(value);
             }
-            if (column.DisplayFormat.FormatType != FormatType.None && !string.IsNullOrEmpty(column.DisplayFormat.FormatString))
-            {
-                return column.DisplayFormat.Format(value);
-            }
-            if (value is DateTime date)
-            {
-                return date.ToString(date.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-            }
-            return Convert.ToString(value, CultureInfo.CurrentCulture);
+            return column.DisplayFormat.Format(value);
         }
 
-        /// <summary>The selected rows' handles, sorted; the focused row is always among them.</summary>
         public int[] GetSelectedRows()
         {
-            List<int> rows = new List<int>();
-            if (OptionsSelection.MultiSelect)
-            {
-                rows.AddRange(selection.Select(IndexOf).Where(index => index >= 0));
-            }
+            List<int> rows = OptionsSelection.MultiSelect ? selection.Select(IndexOf).Where(index => index >= 0).ToList() : new List<int>();
             if (IsValidRowHandle(focusedRow) && !rows.Contains(focusedRow))
             {
                 rows.Add(focusedRow);
@@ -452,37 +351,16 @@ namespace DevExpress.XtraGrid.Views.Base
             return rows.ToArray();
         }
 
-        public void SelectRow(int rowHandle)
-        {
-            if (IsValidRowHandle(rowHandle))
-            {
-                selection.Add(GetDataRow(rowHandle));
-                Grid?.Invalidate();
-            }
-        }
-
-        public void ClearSelection()
-        {
-            selection.Clear();
-            Grid?.Invalidate();
-        }
-
         public void DeleteRow(int rowHandle)
         {
             DataRow row = GetDataRow(rowHandle);
-            if (row == null)
-            {
-                return;
-            }
-            if (editRow == row)
+            if (row != null && row == editRow)
             {
                 HideEditor();
             }
-            selection.Remove(row);
-            row.Delete();
+            row?.Delete();
         }
 
-        /// <summary>Adds a row to the table, raises InitNewRow for it and focuses it.</summary>
         public void AddNewRow()
         {
             if (view == null)
@@ -493,40 +371,29 @@ namespace DevExpress.XtraGrid.Views.Base
             DataRowView item = view.AddNew();
             selection.Clear();
             MoveFocus(IndexOf(item.Row));
-            OnInitNewRow(new InitNewRowEventArgs(focusedRow));
+            InitNewRow?.Invoke(this, new InitNewRowEventArgs(focusedRow));
             item.EndEdit();
             SyncFocus();
         }
 
-        /// <summary>Opens the editor on the focused cell when the view and the column allow editing.</summary>
         public void ShowEditor()
         {
-            GridBox grid = Grid;
-            if (editor != null || grid == null || focusedDataRow == null || !CanEdit(focusedColumn))
+            if (editor != null || Grid == null || focusedDataRow == null || !CanEdit(focusedColumn) || focusedColumn.IsBool)
             {
                 return;
             }
             editRow = focusedDataRow;
             editColumn = focusedColumn;
-            object value = CellValue(editRow, editColumn);
-            if (editColumn.IsBool)
-            {
-                editor = new CheckBox { Checked = EditValues.ToBool(value), CheckAlign = ContentAlignment.MiddleCenter, BackColor = SystemColors.Window };
-            }
-            else
-            {
-                editor = new InnerTextBox { AutoSize = false, BorderStyle = BorderStyle.FixedSingle, Text = EditText(value), InputKey = key => true };
-            }
+            editor = new InnerTextBox { AutoSize = false, BorderStyle = BorderStyle.FixedSingle, Text = EditValues.ToText(CellValue(editRow, editColumn)), InputKey = key => true };
             editor.KeyDown += OnEditorKeyDown;
             editor.MouseDown += OnEditorMouseDown;
             PlaceEditor();
             GridControl.Controls.Add(editor);
             editor.BringToFront();
             editor.Focus();
-            (editor as TextBox)?.SelectAll();
+            editor.SelectAll();
         }
 
-        /// <summary>Validates and writes the editor's value (ValidatingEditor, then CellValueChanged).</summary>
         public void PostEditor()
         {
             if (editor == null || validating)
@@ -543,14 +410,8 @@ namespace DevExpress.XtraGrid.Views.Base
             }
         }
 
-        public void CloseEditor() => PostEditor();
-
         public void HideEditor()
         {
-            if (editor == null)
-            {
-                return;
-            }
             RemoveEditor();
             if (!validating)
             {
@@ -558,30 +419,11 @@ namespace DevExpress.XtraGrid.Views.Base
             }
         }
 
-        /// <summary>Posts the editor and ends the focused row's edit so expression columns recompute.</summary>
         public void UpdateCurrentRow()
         {
             PostEditor();
-            DataRow row = GetFocusedDataRow();
-            if (row != null && row.RowState != DataRowState.Deleted && row.RowState != DataRowState.Detached)
-            {
-                row.EndEdit();
-            }
+            GetFocusedDataRow()?.EndEdit();
         }
-
-        protected virtual void OnFocusedRowChanged(FocusedRowChangedEventArgs e) => FocusedRowChanged?.Invoke(this, e);
-
-        protected virtual void OnCellValueChanged(CellValueChangedEventArgs e) => CellValueChanged?.Invoke(this, e);
-
-        protected virtual void OnValidatingEditor(BaseContainerValidateEditorEventArgs e) => ValidatingEditor?.Invoke(this, e);
-
-        protected virtual void OnInitNewRow(InitNewRowEventArgs e) => InitNewRow?.Invoke(this, e);
-
-        protected virtual void OnKeyDown(KeyEventArgs e) => KeyDown?.Invoke(this, e);
-
-        protected virtual void OnDoubleClick(EventArgs e) => DoubleClick?.Invoke(this, e);
-
-        protected virtual void OnRowCellClick(RowCellClickEventArgs e) => RowCellClick?.Invoke(this, e);
 
         internal override void SetDataSource(object dataSource)
         {
@@ -591,13 +433,10 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 view.ListChanged -= OnListChanged;
             }
-            DataView source = dataSource as DataView;
-            table = source != null ? source.Table : dataSource as DataTable;
-            view = null;
-            if (table != null)
+            DataTable table = dataSource as DataTable;
+            view = table == null ? null : new DataView(table);
+            if (view != null)
             {
-                sourceFilter = source?.RowFilter ?? "";
-                view = new DataView(table, "", source?.Sort ?? "", DataViewRowState.CurrentRows);
                 try
                 {
                     ApplyFilter();
@@ -613,17 +452,13 @@ namespace DevExpress.XtraGrid.Views.Base
             focusedColumn = Columns.Visible.FirstOrDefault();
             selection.Clear();
             BuildGrid();
-            int previous = focusedRow;
-            focusedRow = RowCount > 0 ? 0 : GridControl.InvalidRowHandle;
-            focusedDataRow = GetDataRow(focusedRow);
-            SyncCurrentCell();
+            MoveFocus(RowCount > 0 ? 0 : GridControl.InvalidRowHandle);
             RefreshFooter();
-            OnFocusedRowChanged(new FocusedRowChangedEventArgs(previous, focusedRow));
         }
 
         internal int IndexOf(DataRow row)
         {
-            for (int i = 0; view != null && row != null && i < view.Count; i++)
+            for (int i = 0; i < RowCount; i++)
             {
                 if (view[i].Row == row)
                 {
@@ -649,7 +484,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 ui.Width = column.Width;
                 ui.DisplayIndex = display++;
                 RepositoryItemHyperLinkEdit link = column.ColumnEdit as RepositoryItemHyperLinkEdit;
-                ui.DefaultCellStyle.ForeColor = link != null ? link.LinkColor : Color.Empty;
+                ui.DefaultCellStyle.ForeColor = link?.LinkColor ?? Color.Empty;
                 ui.DefaultCellStyle.Font = link != null ? new Font(grid.Font, FontStyle.Underline) : null;
             }
             RefreshFooter();
@@ -658,36 +493,22 @@ namespace DevExpress.XtraGrid.Views.Base
 
         internal void RefreshFooter()
         {
-            GridControl control = GridControl;
-            if (control == null || control.MainView != this)
+            if (GridControl?.MainView != this)
             {
                 return;
             }
             List<string> parts = new List<string>();
-            if (OptionsView.ShowFooter)
+            foreach (GridColumn column in Columns.Visible.Where(c => OptionsView.ShowFooter && c.SummaryItem.SummaryType == SummaryItemType.Sum))
             {
-                foreach (GridColumn column in Columns.Visible.Where(c => c.SummaryItem.SummaryType != SummaryItemType.None))
+                decimal sum = 0;
+                for (int i = 0; i < RowCount; i++)
                 {
-                    parts.Add(column.Caption + ": " + column.SummaryItem.Format(Summary(column)));
+                    sum += EditValues.TryDecimal(CellValue(view[i].Row, column), out decimal number) ? number : 0;
                 }
+                parts.Add(column.Caption + ": " + FormatInfo.Apply(column.SummaryItem.DisplayFormat, sum));
             }
-            control.Footer.Text = string.Join("    ", parts);
-            control.Footer.Visible = parts.Count > 0;
-        }
-
-        private object Summary(GridColumn column)
-        {
-            string field = column.SummaryItem.FieldName;
-            List<decimal> values = new List<decimal>();
-            for (int i = 0; table != null && table.Columns.Contains(field) && i < view.Count; i++)
-            {
-                object value = view[i].Row[field];
-                if (!EditValues.IsEmpty(value) && decimal.TryParse(Convert.ToString(value, CultureInfo.InvariantCulture), NumberStyles.Any, CultureInfo.InvariantCulture, out decimal number))
-                {
-                    values.Add(number);
-                }
-            }
-            return column.SummaryItem.SummaryType == SummaryItemType.Count ? RowCount : (object)values.Sum();
+            GridControl.Footer.Text = string.Join("    ", parts);
+            GridControl.Footer.Visible = parts.Count > 0;
         }
 
         private static object CellValue(DataRow row, GridColumn column)
@@ -701,10 +522,8 @@ namespace DevExpress.XtraGrid.Views.Base
 
         private bool CanEdit(GridColumn column) => column != null && OptionsBehavior.Editable && column.OptionsColumn.AllowEdit && !column.DataReadOnly;
 
-        /// <summary>Text to value: empty gives DBNull (a string column keeps ""), text that does not convert stays text.</summary>
-        private static object ConvertText(string text, GridColumn column)
+        private static object ConvertText(string text, Type type)
         {
-            Type type = column?.DataType ?? typeof(string);
             if (type == typeof(string))
             {
                 return text;
@@ -715,11 +534,7 @@ namespace DevExpress.XtraGrid.Views.Base
             }
             try
             {
-                if (type == typeof(bool))
-                {
-                    return EditValues.ToBool(text.Trim());
-                }
-                return Convert.ChangeType(text.Trim(), type, CultureInfo.CurrentCulture);
+                return Convert.ChangeType(text.Trim(), type);
             }
             catch (Exception ex) when (ex is FormatException || ex is InvalidCastException || ex is OverflowException)
             {
@@ -727,27 +542,13 @@ namespace DevExpress.XtraGrid.Views.Base
             }
         }
 
-        private static string EditText(object value)
-        {
-            if (EditValues.IsEmpty(value))
-            {
-                return "";
-            }
-            if (value is DateTime date)
-            {
-                return date.ToString(date.TimeOfDay == TimeSpan.Zero ? "yyyy-MM-dd" : "yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
-            }
-            return Convert.ToString(value, CultureInfo.CurrentCulture);
-        }
-
-        /// <summary>The commit pipeline of the editor and of bool cells: validate, write, raise CellValueChanged.</summary>
         private void Commit(DataRow row, GridColumn column, object value, bool fromEditor)
         {
             BaseContainerValidateEditorEventArgs e = new BaseContainerValidateEditorEventArgs(value);
             validating = true;
             try
             {
-                OnValidatingEditor(e);
+                ValidatingEditor?.Invoke(this, e);
             }
             finally
             {
@@ -762,38 +563,36 @@ namespace DevExpress.XtraGrid.Views.Base
                 RemoveEditor();
                 return;
             }
-            if (!e.Valid)
+            string error = e.Valid ? null : string.IsNullOrEmpty(e.ErrorText) ? "Invalid value" : e.ErrorText;
+            bool changed = !EditValues.Same(row[column.FieldName], e.Value ?? DBNull.Value);
+            try
             {
-                GridControl?.ShowError(editor ?? (Control)GridControl, string.IsNullOrEmpty(e.ErrorText) ? "Invalid value" : e.ErrorText);
-                return;
-            }
-            object newValue = e.Value ?? DBNull.Value;
-            bool changed = !EditValues.Same(row[column.FieldName], newValue);
-            if (changed)
-            {
-                try
+                if (error == null && changed)
                 {
-                    row[column.FieldName] = newValue;
+                    row[column.FieldName] = e.Value ?? DBNull.Value;
                     row.EndEdit();
                 }
-                catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is InvalidCastException || ex is DataException)
-                {
-                    GridControl?.ShowError(editor ?? (Control)GridControl, ex.Message);
-                    return;
-                }
             }
-            GridControl?.ShowError(GridControl, "");
+            catch (Exception ex) when (ex is ArgumentException || ex is FormatException || ex is InvalidCastException || ex is DataException)
+            {
+                error = ex.Message;
+            }
+            if (error != null)
+            {
+                GridControl.ShowError((Control)editor ?? GridControl, error);
+                return;
+            }
+            GridControl.ShowError(GridControl, "");
             if (fromEditor)
             {
                 RemoveEditor();
             }
             if (changed)
             {
-                OnCellValueChanged(new CellValueChangedEventArgs(IndexOf(row), column, e.Value));
+                CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(column, e.Value));
             }
         }
 
-        /// <summary>Before focus moves from code: post the editor, and drop it when its value is refused.</summary>
         private void LeaveEditor()
         {
             PostEditor();
@@ -806,13 +605,13 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 return;
             }
-            Control closing = editor;
+            TextBox closing = editor;
             editor = null;
             editRow = null;
             editColumn = null;
             bool hadFocus = closing.ContainsFocus;
-            GridControl?.ShowError(closing, "");
-            closing.Parent?.Controls.Remove(closing);
+            GridControl.ShowError(closing, "");
+            GridControl.Controls.Remove(closing);
             closing.Dispose();
             if (hadFocus)
             {
@@ -832,14 +631,22 @@ namespace DevExpress.XtraGrid.Views.Base
 
         private void ApplyFilter()
         {
-            if (view == null)
+            if (view != null && view.RowFilter != activeFilter)
             {
-                return;
+                view.RowFilter = activeFilter;
             }
-            string filter = string.Join(" and ", new[] { sourceFilter, activeFilter }.Where(f => !string.IsNullOrWhiteSpace(f)).Select(f => "(" + f + ")"));
-            if (view.RowFilter != filter)
+        }
+
+        private void Sync(Action change)
+        {
+            syncing = true;
+            try
             {
-                view.RowFilter = filter;
+                change();
+            }
+            finally
+            {
+                syncing = false;
             }
         }
 
@@ -850,8 +657,7 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 return;
             }
-            syncing = true;
-            try
+            Sync(() =>
             {
                 grid.RowCount = 0;
                 grid.Columns.Clear();
@@ -868,11 +674,7 @@ namespace DevExpress.XtraGrid.Views.Base
                 {
                     grid.RowCount = RowCount;
                 }
-            }
-            finally
-            {
-                syncing = false;
-            }
+            });
         }
 
         private void OnListChanged(object sender, ListChangedEventArgs e)
@@ -880,15 +682,7 @@ namespace DevExpress.XtraGrid.Views.Base
             GridBox grid = Grid;
             if (grid != null && grid.Columns.Count > 0 && grid.RowCount != RowCount)
             {
-                syncing = true;
-                try
-                {
-                    grid.RowCount = RowCount;
-                }
-                finally
-                {
-                    syncing = false;
-                }
+                Sync(() => grid.RowCount = RowCount);
             }
             grid?.Invalidate();
             if (editRow != null && IndexOf(editRow) < 0)
@@ -900,32 +694,29 @@ namespace DevExpress.XtraGrid.Views.Base
             PlaceEditor();
         }
 
-        /// <summary>After the rows changed: keep the focused DataRow if it is still shown, else the nearest row.</summary>
         private void SyncFocus()
         {
-            int previous = focusedRow;
-            DataRow oldRow = focusedDataRow;
-            int index = IndexOf(oldRow);
+            int index = IndexOf(focusedDataRow);
             if (index < 0)
             {
-                index = RowCount == 0 ? GridControl.InvalidRowHandle : Math.Min(Math.Max(previous, 0), RowCount - 1);
+                index = RowCount == 0 ? GridControl.InvalidRowHandle : Math.Min(Math.Max(focusedRow, 0), RowCount - 1);
             }
-            focusedRow = index;
-            focusedDataRow = GetDataRow(index);
-            SyncCurrentCell();
-            if (previous != focusedRow || oldRow != focusedDataRow)
+            if (index != focusedRow || GetDataRow(index) != focusedDataRow)
             {
-                OnFocusedRowChanged(new FocusedRowChangedEventArgs(previous, focusedRow));
+                MoveFocus(index);
+            }
+            else
+            {
+                SyncCurrentCell();
             }
         }
 
         private void MoveFocus(int rowHandle)
         {
-            int previous = focusedRow;
             focusedRow = rowHandle;
             focusedDataRow = GetDataRow(rowHandle);
             SyncCurrentCell();
-            OnFocusedRowChanged(new FocusedRowChangedEventArgs(previous, rowHandle));
+            FocusedRowChanged?.Invoke(this, new FocusedRowChangedEventArgs());
         }
 
         private void SyncCurrentCell()
@@ -935,26 +726,20 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 return;
             }
-            syncing = true;
+            GridColumn column = focusedColumn != null && focusedColumn.Visible ? focusedColumn : Columns.Visible.FirstOrDefault();
+            DataGridViewCell cell = column != null && focusedRow >= 0 && focusedRow < grid.RowCount && grid.Columns.Count == Columns.Count
+                ? grid[column.AbsoluteIndex, focusedRow]
+                : null;
             try
             {
-                GridColumn column = focusedColumn != null && focusedColumn.Visible ? focusedColumn : Columns.Visible.FirstOrDefault();
-                if (column != null && focusedRow >= 0 && focusedRow < grid.RowCount && grid.Columns.Count == Columns.Count)
+                if (cell != grid.CurrentCell)
                 {
-                    grid.CurrentCell = grid[column.AbsoluteIndex, focusedRow];
-                }
-                else if (grid.CurrentCell != null)
-                {
-                    grid.CurrentCell = null;
+                    Sync(() => grid.CurrentCell = cell);
                 }
             }
             catch (InvalidOperationException)
             {
                 // The DataGridView refuses to move its current cell while it lays itself out; the view's focus stands.
-            }
-            finally
-            {
-                syncing = false;
             }
             grid.Invalidate();
         }
@@ -967,10 +752,9 @@ namespace DevExpress.XtraGrid.Views.Base
                 return;
             }
             int row = IndexOf(editRow);
-            Rectangle cell = row >= 0 && row < grid.RowCount && editColumn.Visible
-                ? grid.GetCellDisplayRectangle(editColumn.AbsoluteIndex, row, false)
-                : Rectangle.Empty;
-            editor.Bounds = new Rectangle(grid.Left + cell.X, grid.Top + cell.Y, cell.Width, cell.Height);
+            Rectangle cell = row >= 0 && row < grid.RowCount && editColumn.Visible ? grid.GetCellDisplayRectangle(editColumn.AbsoluteIndex, row, false) : Rectangle.Empty;
+            cell.Offset(grid.Location);
+            editor.Bounds = cell;
         }
 
         private GridColumn ColumnAt(int index) => index >= 0 && index < Columns.Count ? Columns[index] : null;
@@ -990,63 +774,41 @@ namespace DevExpress.XtraGrid.Views.Base
             }
         }
 
-        private void ToggleBool(GridColumn column)
-        {
-            if (focusedDataRow != null)
-            {
-                Commit(focusedDataRow, column, !EditValues.ToBool(CellValue(focusedDataRow, column)), false);
-            }
-        }
-
         internal void OnGridKeyDown(KeyEventArgs e)
         {
-            OnKeyDown(e);
-            if (e.Handled)
+            KeyDown?.Invoke(this, e);
+            if (e.Handled || e.KeyData != Keys.Enter)
             {
                 return;
             }
-            if (e.KeyData == Keys.F2)
+            e.Handled = true;
+            if (OptionsNavigation.EnterMoveNextColumn)
+            {
+                MoveNextColumn();
+            }
+            else
             {
                 ShowEditor();
-                e.Handled = true;
-            }
-            else if (e.KeyData == Keys.Enter)
-            {
-                e.Handled = true;
-                if (OptionsNavigation.EnterMoveNextColumn)
-                {
-                    MoveNextColumn();
-                }
-                else
-                {
-                    ShowEditor();
-                }
-            }
-            else if (e.KeyData == Keys.Space && focusedColumn != null && focusedColumn.IsBool && CanEdit(focusedColumn))
-            {
-                e.Handled = true;
-                ToggleBool(focusedColumn);
             }
         }
 
         internal void OnGridKeyPress(KeyPressEventArgs e)
         {
-            if (char.IsControl(e.KeyChar) || focusedColumn == null || focusedColumn.IsBool)
+            if (char.IsControl(e.KeyChar))
             {
                 return;
             }
             ShowEditor();
-            if (editor is TextBox box)
+            if (editor != null)
             {
-                box.Text = e.KeyChar.ToString();
-                box.SelectionStart = box.Text.Length;
+                editor.Text = e.KeyChar.ToString();
+                editor.SelectionStart = 1;
                 e.Handled = true;
             }
         }
 
         internal void OnGridMouseDown() => mouseDownRow = focusedRow;
 
-        /// <summary>The user moved the DataGridView's current cell: post the editor first, and stay when it is refused.</summary>
         internal void OnGridCurrentCellChanged()
         {
             GridBox grid = Grid;
@@ -1083,43 +845,40 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 return;
             }
-            if (e.RowIndex != focusedRow)
-            {
-                FocusedRowHandle = e.RowIndex;
-            }
+            FocusedRowHandle = e.RowIndex;
             focusedColumn = column;
             UpdateSelection(e.RowIndex);
-            OnRowCellClick(new RowCellClickEventArgs(new MouseEventArgs(e.Button, e.Clicks, e.X, e.Y, e.Delta), e.RowIndex, column));
-            if (editor == null && CanEdit(column))
+            RowCellClick?.Invoke(this, new RowCellClickEventArgs(e.RowIndex, column));
+            if (editor != null || !CanEdit(column))
             {
-                if (column.IsBool)
-                {
-                    ToggleBool(column);
-                }
-                else
-                {
-                    ShowEditor();
-                    editorOpenedByClick = DateTime.Now;
-                }
+                return;
+            }
+            if (column.IsBool)
+            {
+                Commit(focusedDataRow, column, !EditValues.ToBool(CellValue(focusedDataRow, column)), false);
+            }
+            else
+            {
+                ShowEditor();
+                editorOpenedByClick = DateTime.Now;
             }
         }
 
         private void UpdateSelection(int row)
         {
-            Keys modifiers = Control.ModifierKeys;
-            if (OptionsSelection.MultiSelect && (modifiers & Keys.Control) != 0)
+            Keys modifiers = OptionsSelection.MultiSelect ? Control.ModifierKeys : Keys.None;
+            if ((modifiers & Keys.Control) != 0)
             {
                 if (IsValidRowHandle(mouseDownRow))
                 {
                     selection.Add(GetDataRow(mouseDownRow));
                 }
-                DataRow clicked = GetDataRow(row);
-                if (!selection.Remove(clicked))
+                if (!selection.Remove(GetDataRow(row)))
                 {
-                    selection.Add(clicked);
+                    selection.Add(GetDataRow(row));
                 }
             }
-            else if (OptionsSelection.MultiSelect && (modifiers & Keys.Shift) != 0 && IsValidRowHandle(mouseDownRow))
+            else if ((modifiers & Keys.Shift) != 0 && IsValidRowHandle(mouseDownRow))
             {
                 for (int i = Math.Min(row, mouseDownRow); i <= Math.Max(row, mouseDownRow); i++)
                 {
@@ -1136,13 +895,12 @@ namespace DevExpress.XtraGrid.Views.Base
         internal void OnGridCellDoubleClick(DataGridViewCellMouseEventArgs e)
         {
             GridColumn column = ColumnAt(e.ColumnIndex);
-            if (e.RowIndex < 0 || column == null)
+            if (e.RowIndex >= 0 && column != null)
             {
-                return;
+                FocusedRowHandle = e.RowIndex;
+                FocusedColumn = column;
+                DoubleClick?.Invoke(this, EventArgs.Empty);
             }
-            FocusedRowHandle = e.RowIndex;
-            FocusedColumn = column;
-            OnDoubleClick(EventArgs.Empty);
         }
 
         /// <summary>A click in the editor right after the click that opened it is the cell's double click.</summary>
@@ -1151,52 +909,41 @@ namespace DevExpress.XtraGrid.Views.Base
             if ((DateTime.Now - editorOpenedByClick).TotalMilliseconds <= SystemInformation.DoubleClickTime)
             {
                 editorOpenedByClick = DateTime.MinValue;
-                OnDoubleClick(EventArgs.Empty);
+                DoubleClick?.Invoke(this, EventArgs.Empty);
             }
         }
 
         private void OnEditorKeyDown(object sender, KeyEventArgs e)
         {
-            OnKeyDown(e);
-            if (e.Handled)
+            KeyDown?.Invoke(this, e);
+            if (e.Handled || (e.KeyData != Keys.Enter && e.KeyData != Keys.Escape))
             {
                 return;
             }
-            if (e.KeyData == Keys.Enter || e.KeyData == Keys.Up || e.KeyData == Keys.Down)
+            e.Handled = true;
+            e.SuppressKeyPress = true;
+            if (e.KeyData == Keys.Escape)
             {
-                e.Handled = true;
-                e.SuppressKeyPress = true;
-                PostEditor();
-                if (editor == null)
-                {
-                    Grid?.Focus();
-                    if (e.KeyData == Keys.Enter && OptionsNavigation.EnterMoveNextColumn)
-                    {
-                        MoveNextColumn();
-                    }
-                    else if (e.KeyData != Keys.Enter)
-                    {
-                        FocusedRowHandle = Math.Max(0, focusedRow + (e.KeyData == Keys.Up ? -1 : 1));
-                    }
-                }
-            }
-            else if (e.KeyData == Keys.Escape)
-            {
-                e.Handled = true;
-                e.SuppressKeyPress = true;
                 HideEditor();
+            }
+            PostEditor();
+            if (editor == null)
+            {
                 Grid?.Focus();
+                if (e.KeyData == Keys.Enter && OptionsNavigation.EnterMoveNextColumn)
+                {
+                    MoveNextColumn();
+                }
             }
         }
 
         internal void OnCellValueNeeded(DataGridViewCellValueEventArgs e)
         {
             GridColumn column = ColumnAt(e.ColumnIndex);
-            if (column == null || !IsValidRowHandle(e.RowIndex))
+            if (column != null && IsValidRowHandle(e.RowIndex))
             {
-                return;
+                e.Value = column.IsBool ? (object)EditValues.ToBool(GetRowCellValue(e.RowIndex, column)) : GetRowCellDisplayText(e.RowIndex, column);
             }
-            e.Value = column.IsBool ? (object)EditValues.ToBool(GetRowCellValue(e.RowIndex, column)) : GetRowCellDisplayText(e.RowIndex, column);
         }
 
         internal void OnCellFormatting(DataGridViewCellFormattingEventArgs e)
@@ -1205,54 +952,6 @@ namespace DevExpress.XtraGrid.Views.Base
             {
                 e.CellStyle.BackColor = Color.LightSteelBlue;
             }
-        }
-    }
-
-    public class FocusedRowChangedEventArgs : EventArgs
-    {
-        public FocusedRowChangedEventArgs(int prevFocusedRowHandle, int focusedRowHandle)
-        {
-            PrevFocusedRowHandle = prevFocusedRowHandle;
-            FocusedRowHandle = focusedRowHandle;
-        }
-
-        public int PrevFocusedRowHandle { get; }
-        public int FocusedRowHandle { get; }
-    }
-
-    public delegate void FocusedRowChangedEventHandler(object sender, FocusedRowChangedEventArgs e);
-
-    public class CellValueChangedEventArgs : EventArgs
-    {
-        public CellValueChangedEventArgs(int rowHandle, GridColumn column, object value)
-        {
-            RowHandle = rowHandle;
-            Column = column;
-            Value = value;
-        }
-
-        public int RowHandle { get; }
-        public GridColumn Column { get; }
-        public object Value { get; }
-    }
-
-    public delegate void CellValueChangedEventHandler(object sender, CellValueChangedEventArgs e);
-}
-
-namespace DevExpress.XtraGrid.Views.Grid
-{
-    public class GridView : ColumnView
-    {
-        /// <summary>Where a point (in the GridControl's client coordinates) falls.</summary>
-        public GridHitInfo CalcHitInfo(Point point)
-        {
-            GridBox grid = GridControl?.Grid;
-            if (grid == null || grid.Columns.Count != Columns.Count)
-            {
-                return new GridHitInfo(point, GridControl.InvalidRowHandle, null);
-            }
-            DataGridView.HitTestInfo hit = grid.HitTest(point.X - grid.Left, point.Y - grid.Top);
-            return new GridHitInfo(point, hit.RowIndex >= 0 ? hit.RowIndex : GridControl.InvalidRowHandle, hit.ColumnIndex >= 0 ? Columns[hit.ColumnIndex] : null);
         }
     }
 
@@ -1309,10 +1008,9 @@ namespace DevExpress.XtraGrid.Views.Grid
 
     public delegate void InitNewRowEventHandler(object sender, InitNewRowEventArgs e);
 
-    public class RowCellClickEventArgs : MouseEventArgs
+    public class RowCellClickEventArgs : EventArgs
     {
-        public RowCellClickEventArgs(MouseEventArgs e, int rowHandle, GridColumn column)
-            : base(e.Button, e.Clicks, e.X, e.Y, e.Delta)
+        public RowCellClickEventArgs(int rowHandle, GridColumn column)
         {
             RowHandle = rowHandle;
             Column = column;
@@ -1327,30 +1025,16 @@ namespace DevExpress.XtraGrid.Views.Grid
 
 namespace DevExpress.XtraGrid.Views.Grid.ViewInfo
 {
+    /// <summary>Only here so that the namespace the form's using names exists.</summary>
     public class GridHitInfo
     {
-        public GridHitInfo(Point hitPoint, int rowHandle, GridColumn column)
-        {
-            HitPoint = hitPoint;
-            RowHandle = rowHandle;
-            Column = column;
-        }
-
-        public Point HitPoint { get; }
-        public int RowHandle { get; }
-        public GridColumn Column { get; }
-
-        public bool InRow => RowHandle != GridControl.InvalidRowHandle;
-
-        public bool InRowCell => InRow && Column != null;
     }
 }
 
 namespace DevExpress.XtraGrid.Columns
 {
-    public enum FilterPopupMode { Default, List, CheckedList, Date, DateSmart, DateAlt, Excel }
+    public enum FilterPopupMode { Default }
 
-    /// <summary>One column of a view, made from a DataColumn of the bound table.</summary>
     public class GridColumn
     {
         private string caption = "";
@@ -1358,20 +1042,26 @@ namespace DevExpress.XtraGrid.Columns
         private int width = 75;
         private RepositoryItem columnEdit;
 
-        public GridColumn()
+        internal GridColumn(GridView view, DataColumn data, int index)
         {
-            SummaryItem = new GridColumnSummaryItem(this);
+            View = view;
+            FieldName = data.ColumnName;
+            AbsoluteIndex = index;
+            Order = index;
+            DataType = data.DataType;
+            DataReadOnly = data.ReadOnly || data.Expression != "";
+            SummaryItem = new GridColumnSummaryItem(view);
         }
 
-        public string FieldName { get; set; } = "";
+        public string FieldName { get; }
 
         public string Caption
         {
-            get => string.IsNullOrEmpty(caption) ? FieldName : caption;
+            get => caption == "" ? FieldName : caption;
             set
             {
                 caption = value ?? "";
-                View?.SyncColumns();
+                View.SyncColumns();
             }
         }
 
@@ -1380,30 +1070,23 @@ namespace DevExpress.XtraGrid.Columns
             get => visible;
             set
             {
-                if (value && !visible && View != null)
+                if (value && !visible)
                 {
                     Order = View.Columns.Max(c => c.Order) + 1;
                 }
                 visible = value;
-                View?.SyncColumns();
+                View.SyncColumns();
             }
         }
 
-        /// <summary>The place among the visible columns; -1 when hidden. Setting -1 hides the column.</summary>
         public int VisibleIndex
         {
-            get => View == null ? (visible ? Order : -1) : View.Columns.Visible.ToList().IndexOf(this);
+            get => View.Columns.Visible.ToList().IndexOf(this);
             set
             {
                 if (value < 0)
                 {
                     Visible = false;
-                    return;
-                }
-                if (View == null)
-                {
-                    visible = true;
-                    Order = value;
                     return;
                 }
                 List<GridColumn> order = View.Columns.Visible.Where(c => c != this).ToList();
@@ -1424,7 +1107,7 @@ namespace DevExpress.XtraGrid.Columns
             set
             {
                 width = value;
-                View?.SyncColumns();
+                View.SyncColumns();
             }
         }
 
@@ -1438,20 +1121,17 @@ namespace DevExpress.XtraGrid.Columns
             set
             {
                 columnEdit = value;
-                View?.SyncColumns();
+                View.SyncColumns();
             }
         }
 
         public ShowButtonModeEnum ShowButtonMode { get; set; }
-        public ColumnView View { get; internal set; }
-        public int AbsoluteIndex { get; internal set; }
 
+        internal GridView View { get; }
+        internal int AbsoluteIndex { get; }
         internal int Order { get; set; }
-
-        internal Type DataType { get; set; } = typeof(string);
-
-        internal bool DataReadOnly { get; set; }
-
+        internal Type DataType { get; }
+        internal bool DataReadOnly { get; }
         internal bool IsBool => DataType == typeof(bool);
     }
 
@@ -1462,13 +1142,12 @@ namespace DevExpress.XtraGrid.Columns
 
     public class GridColumnSummaryItem
     {
-        private readonly GridColumn column;
+        private readonly GridView view;
         private SummaryItemType summaryType = SummaryItemType.None;
-        private string fieldName = "";
 
-        internal GridColumnSummaryItem(GridColumn column)
+        internal GridColumnSummaryItem(GridView view)
         {
-            this.column = column;
+            this.view = view;
         }
 
         public SummaryItemType SummaryType
@@ -1477,72 +1156,36 @@ namespace DevExpress.XtraGrid.Columns
             set
             {
                 summaryType = value;
-                column.View?.RefreshFooter();
+                view.RefreshFooter();
             }
         }
 
         public string DisplayFormat { get; set; } = "";
-
-        public string FieldName
-        {
-            get => string.IsNullOrEmpty(fieldName) ? column.FieldName : fieldName;
-            set => fieldName = value ?? "";
-        }
-
-        internal string Format(object value)
-        {
-            if (value == null)
-            {
-                return "";
-            }
-            if (string.IsNullOrEmpty(DisplayFormat))
-            {
-                return Convert.ToString(value, CultureInfo.CurrentCulture);
-            }
-            return DisplayFormat.Contains("{0") ? string.Format(DisplayFormat, value) : ((IFormattable)value).ToString(DisplayFormat, null);
-        }
     }
 
-    public class GridColumnCollection : IEnumerable<GridColumn>
+    public class GridColumnCollection : ReadOnlyCollection<GridColumn>
     {
-        private readonly ColumnView view;
-        private readonly List<GridColumn> items = new List<GridColumn>();
+        private readonly GridView view;
 
-        internal GridColumnCollection(ColumnView view)
+        internal GridColumnCollection(GridView view)
+            : base(new List<GridColumn>())
         {
             this.view = view;
         }
 
-        public int Count => items.Count;
-
-        public GridColumn this[int index] => items[index];
-
         public GridColumn this[string fieldName] => ColumnByFieldName(fieldName);
 
-        internal IEnumerable<GridColumn> Visible => items.Where(c => c.Visible).OrderBy(c => c.Order);
+        internal IEnumerable<GridColumn> Visible => this.Where(c => c.Visible).OrderBy(c => c.Order);
 
         public GridColumn ColumnByFieldName(string fieldName) =>
-            items.Find(c => c.FieldName == fieldName) ?? items.Find(c => string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase));
-
-        public IEnumerator<GridColumn> GetEnumerator() => items.GetEnumerator();
-
-        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+            this.FirstOrDefault(c => c.FieldName == fieldName) ?? this.FirstOrDefault(c => string.Equals(c.FieldName, fieldName, StringComparison.OrdinalIgnoreCase));
 
         internal void Build(DataTable table)
         {
-            items.Clear();
+            Items.Clear();
             for (int i = 0; table != null && i < table.Columns.Count; i++)
             {
-                DataColumn data = table.Columns[i];
-                items.Add(new GridColumn
-                {
-                    FieldName = data.ColumnName,
-                    AbsoluteIndex = i,
-                    Order = i,
-                    DataType = data.DataType,
-                    DataReadOnly = data.ReadOnly || !string.IsNullOrEmpty(data.Expression),
-                    View = view
-                });
+                Items.Add(new GridColumn(view, table.Columns[i], i));
             }
         }
     }

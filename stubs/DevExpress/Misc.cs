@@ -1,88 +1,51 @@
 // Stand-in for the DevExpress WinForms library, written for this project from its callers
 // (the form and the Torvoza framework); it is not the vendor's code. Utils, Data and enums.
 using System;
-using System.Drawing;
 using System.Windows.Forms;
 
 namespace DevExpress.Utils
 {
-    public enum FormatType { None, Numeric, DateTime, Custom }
+    public enum FormatType { None, Numeric }
 
-    public enum EditorShowMode { Default, MouseDown, MouseUp, Click, MouseDownFocused }
+    public enum EditorShowMode { Default, Click }
 
-    /// <summary>How a value is turned into display text: FormatString is "{0:n2}" or "n2".</summary>
     public class FormatInfo
     {
         public FormatType FormatType { get; set; }
         public string FormatString { get; set; } = "";
 
-        public string Format(object value)
+        public string Format(object value) => Apply(FormatType == FormatType.None ? "" : FormatString, value);
+
+        internal static string Apply(string format, object value)
         {
             if (value == null || value is DBNull)
             {
                 return "";
             }
-            if (FormatType == FormatType.None || string.IsNullOrEmpty(FormatString))
+            if (format.Contains("{0"))
             {
-                return value.ToString();
+                return string.Format(format, value);
             }
-            try
-            {
-                if (FormatString.Contains("{0"))
-                {
-                    return string.Format(FormatString, value);
-                }
-                IFormattable formattable = value as IFormattable;
-                return formattable != null ? formattable.ToString(FormatString, null) : value.ToString();
-            }
-            catch (FormatException)
-            {
-                return value.ToString();
-            }
+            return format != "" && value is IFormattable formattable ? formattable.ToString(format, null) : value.ToString();
         }
     }
 
-    /// <summary>A key (with modifiers) that presses an editor button.</summary>
     public class KeyShortcut
     {
-        public static readonly KeyShortcut Empty = new KeyShortcut(Keys.None);
-
         public KeyShortcut(Keys key)
         {
             Key = key;
         }
 
-        public Keys Key { get; }
-
-        public bool IsExist => Key != Keys.None;
+        internal Keys Key { get; }
     }
 
-    /// <summary>Colours and font of an editor button.</summary>
     public class SerializableAppearanceObject
     {
-        public Color ForeColor { get; set; } = Color.Empty;
-        public Color BackColor { get; set; } = Color.Empty;
-        public Font Font { get; set; }
-
-        internal void ApplyTo(Control control)
-        {
-            if (!ForeColor.IsEmpty)
-            {
-                control.ForeColor = ForeColor;
-            }
-            if (!BackColor.IsEmpty)
-            {
-                control.BackColor = BackColor;
-            }
-            if (Font != null)
-            {
-                control.Font = Font;
-            }
-        }
     }
 }
 
 namespace DevExpress.Data
 {
-    public enum SummaryItemType { Sum, Min, Max, Count, Average, Custom, None }
+    public enum SummaryItemType { Sum, None }
 }

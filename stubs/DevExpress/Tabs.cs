@@ -10,13 +10,7 @@ namespace DevExpress.XtraTab
         public XtraTabPage SelectedTabPage
         {
             get => SelectedTab as XtraTabPage;
-            set
-            {
-                if (value == null || TabPages.Contains(value))
-                {
-                    SelectedTab = value;
-                }
-            }
+            set => SelectedTab = value;
         }
 
         public int SelectedTabPageIndex
@@ -32,13 +26,5 @@ namespace DevExpress.XtraTab
 
     public class XtraTabPage : TabPage
     {
-        public XtraTabPage()
-        {
-        }
-
-        public XtraTabPage(string text)
-            : base(text)
-        {
-        }
     }
 }
