@@ -65,7 +65,7 @@ namespace Torvoza.Controls
             }
         }
 
-        public void DeleteSelectedRows()
+        private void DeleteSelectedRows()
         {
             int[] rows = GetSelectedRows();
             if (rows.Length == 0)

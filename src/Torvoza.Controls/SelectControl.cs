@@ -17,9 +17,6 @@ namespace Torvoza.Controls
         private string _value = "";
         private string _display = "";
 
-        public event EventHandler ValueChanged;
-        public event EventHandler DisplayChanged;
-
         public SelectControl()
         {
             Validating += SelectControl_Validating;
@@ -46,10 +43,6 @@ namespace Torvoza.Controls
                 }
                 _value = newValue;
                 ShowText();
-                if (ValueChanged != null)
-                {
-                    ValueChanged(this, EventArgs.Empty);
-                }
                 WriteBinding("Value", _value);
             }
         }
@@ -67,10 +60,6 @@ namespace Torvoza.Controls
                 }
                 _display = newDisplay;
                 ShowText();
-                if (DisplayChanged != null)
-                {
-                    DisplayChanged(this, EventArgs.Empty);
-                }
                 WriteBinding("Display", _display);
             }
         }
@@ -100,7 +89,7 @@ namespace Torvoza.Controls
             }
         }
 
-        public void SelectRow(DataRow row)
+        private void SelectRow(DataRow row)
         {
             CurrentRow = row;
             Display = row == null ? "" : ConvertService.ConvertToString(row[DisplayMember]);
