@@ -392,7 +392,7 @@ namespace Torvoza.Eip
             {
 
                 DataTable dt = billListController.BillListAddNewRow(this.DataSource, retMsg, BILLID,
-                                new string[] { "单号", "单据日期", "审核", "仓库编号", "供应商编号" },
+                                new string[] { "单号", "日期", "审核", "仓库编号", "供应商编号" },
                                 new object[] { retMsg, deDate.DateTime, chkPosted.Checked, selWarehouse_No.Value, selSupply.Value });
                 if (dt != null) this.DataSource = dt; //列表增加新行
                 if (this.reportControl1.GridView.Columns["单号"] != null)
@@ -2600,7 +2600,7 @@ namespace Torvoza.Eip
             this.tableLayoutPanel2.Name = "tableLayoutPanel2";
             this.tableLayoutPanel2.RowCount = 2;
             this.tableLayoutPanel2.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 22F));
-            this.tableLayoutPanel2.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Absolute, 65F));
+            this.tableLayoutPanel2.RowStyles.Add(new System.Windows.Forms.RowStyle(System.Windows.Forms.SizeType.Percent, 100F));
             this.tableLayoutPanel2.Size = new System.Drawing.Size(857, 328);
             this.tableLayoutPanel2.TabIndex = 3;
             // 

@@ -65,12 +65,19 @@ namespace Tests
             Query();
             List.FocusedRowHandle = 2;
             Pump();
+            // W02 checks usable stock: 7 of the 10 in stock pass, 7 of 6 do not.
+            Sql("UPDATE UnSetPackageParentDetail SET S3 = 7, Quantity = 7 WHERE UnSetPackageParentGoodsID = 'UP2612070030001' AND ColorID = '01'");
+            Sql("UPDATE UnSetPackageChildDetail SET S3 = 7, Quantity = 7 WHERE UnSetPackageChildGoodsID = 'UP2612070030001' AND ColorID = '01'");
+            Sql("UPDATE Stock SET S3 = 6 WHERE Warehouse_No = 'W02' AND Goods_No = 'P002'");
+            Click(ToolbarItems.Post);
+            Assert.Contains("仓库[W02]库存不足，不允许审核", Messages);
+            Sql("UPDATE Stock SET S3 = 10 WHERE Warehouse_No = 'W02' AND Goods_No = 'P002'");
             int parentStock = Stock("W02", "P002", "S3"), childStock = Stock("W02", "C003", "S3");
             Click(ToolbarItems.Post);
             Assert.Contains("是否确认审核？", Messages);
             Assert.Equal(new[] { "UP261206002", "UP261207003" }, Bills("Posted = 1 AND PostUser = 'U001' AND PostedDate IS NOT NULL"));
-            Assert.Equal(parentStock - 1, Stock("W02", "P002", "S3"));
-            Assert.Equal(childStock + 1, Stock("W02", "C003", "S3"));
+            Assert.Equal(parentStock - 7, Stock("W02", "P002", "S3"));
+            Assert.Equal(childStock + 7, Stock("W02", "C003", "S3"));
             Assert.Equal("U001/管理员", Get<ToolbarManager>("_BarManager").GetBarItem(StatusbarItems.PostOperator).Caption);
             Assert.False(Button(ToolbarItems.Post).Enabled || Button(ToolbarItems.Edit).Enabled);
         }

@@ -43,6 +43,10 @@ namespace Tests
             Assert.Equal(160m, line["UnitPrice"]);
 
             parent.NewRow();
+            TableLayoutPanel panel = Get<TableLayoutPanel>("tableLayoutPanel2");
+            panel.PerformLayout();
+            Pump();
+            Assert.All(new[] { "dgParentGoods", "dgChildGoods" }, grid => Assert.True(Get<Control>(grid).Height > panel.Height / 2, grid));
             foreach (string refused in new[] { "NOPE", "P001" })
             {
                 Type(parent, 1, "Goods_No", refused);
@@ -93,6 +97,30 @@ namespace Tests
             child.NewRow();
             Type(child, 2, "Goods_No", "NOPE");
             Assert.Contains("该货号不存在", Messages);
+        }
+
+        [Fact]
+        public void FirstChildTypedAfterItsParentKeepsItsGoodsNumber()
+        {
+            DevGridView parent = View("gvParentGoods");
+            DevGridView child = View("gvChildGoods");
+            NewBillInW01();
+            Get<DevExpress.XtraEditors.TextEdit>("txtManual_ID").Text = "M-T1";
+            Choose("selSupply", "S01");
+            Type(parent, 0, "Goods_No", "P002");
+            Type(child, 0, "Goods_No", "C003");
+            Assert.Equal("C003", child.GetDataRow(0)["Goods_No"]);
+            child.NewRow();
+            Type(child, 1, "Goods_No", "C003");
+            Assert.Contains("货号重复", Messages);
+            child.HideEditor();
+
+            Dialogs.Enqueue(EnterSizes(1));
+            ClickCell(parent, 0, "Quantity", true);
+            Dialogs.Enqueue(EnterSizes(1));
+            ClickCell(child, 0, "Quantity", true);
+            Click(ToolbarItems.Save);
+            Assert.Equal("C003", Sql("SELECT Goods_No FROM UnSetPackageChildGoods WHERE UnSetPackageID = @p0", Get<DevExpress.XtraEditors.TextEdit>("txtUnSetPackageID").Text).Rows.Cast<DataRow>().Single()[0]);
         }
 
         [Fact]

@@ -56,6 +56,12 @@ namespace Tests
             Assert.Equal(new object[] { "C001", "P001", 4 }, new[] { child["Goods_No"], child["ParentGoods_No"], child["Quantity"] });
             Assert.Single(Sql("SELECT * FROM UnSetPackageChildDetail WHERE UnSetPackageChildGoodsID = @p0", id + "0001").Rows);
             Assert.Single(Sql("SELECT * FROM OperateLog WHERE BillID = @p0 AND Operation = '保存'", id).Rows);
+
+            // Its new list row, ticked without querying again, posts with the bill's date.
+            DevExpress.XtraGrid.Views.Grid.GridView list = Get<ReportControl>("reportControl1").GridView;
+            ClickCell(list, list.RowCount - 1, "Select");
+            Click(ToolbarItems.Post);
+            Assert.Equal(true, Sql("SELECT Posted FROM UnSetPackage WHERE UnSetPackageID = @p0", id).Rows[0][0]);
         }
 
         [Fact]
@@ -107,7 +113,7 @@ namespace Tests
             Assert.Equal("仓库[W01]库存不足", Refusal());
 
             Click(ToolbarItems.Cancel);
-            EnterBill("W02", "S01", "P002", new[] { 0, 0, 10 }, "C003", new[] { 0, 0, 10 });
+            EnterBill("W02", "S01", "P002", new[] { 0, 0, 11 }, "C003", new[] { 0, 0, 11 });
             Assert.Equal("仓库[W02]库存不足", Refusal());
             Assert.Equal(3, Sql("SELECT * FROM UnSetPackage").Rows.Count);
         }

@@ -4,7 +4,7 @@ using System.Linq;
 
 namespace Torvoza.Fgs.Agent
 {
-    // 库存：当前库存；可用库存 = 当前库存 - 未审核撤组单的母件数量（按仓库、货号、颜色）
+    // 库存：当前库存；可用库存（按仓库、货号、颜色）也取当前库存：本库中没有单据预占库存，未审核单据的数量不扣减
     public static class Stock
     {
         private static readonly string[] Sizes = { "Quantity", "S1", "S2", "S3", "S4", "S5", "S6" };
@@ -23,14 +23,8 @@ namespace Torvoza.Fgs.Agent
             List<string> list = Values(string.IsNullOrWhiteSpace(warehouseNo) ? warehouses : null, "Warehouse_No", warehouseNo);
             string inWarehouse = list.Count == 0 ? "IN (SELECT Warehouse_No FROM UserWarehouse WHERE User_No = @p0)" : In(args, list);
             string inGoods = In(args, Values(goods, "Goods_No", goodsNo));
-            string sums = string.Join(", ", Sizes.Select(c => "SUM(d." + c + ") AS " + c));
-            return Typed(Db.Query("SELECT s.Warehouse_No, s.Goods_No, s.ColorID, " + string.Join(", ", Sizes.Select(c => "s." + c + " - IFNULL(u." + c + ", 0) AS " + c))
-                + " FROM Stock s LEFT JOIN (SELECT h.Warehouse_No, g.Goods_No, d.ColorID, " + sums + " FROM UnSetPackage h"
-                + " JOIN UnSetPackageParentGoods g ON g.UnSetPackageID = h.UnSetPackageID"
-                + " JOIN UnSetPackageParentDetail d ON d.UnSetPackageParentGoodsID = g.UnSetPackageParentGoodsID"
-                + " WHERE h.Posted = 0 GROUP BY h.Warehouse_No, g.Goods_No, d.ColorID) u"
-                + " ON u.Warehouse_No = s.Warehouse_No AND u.Goods_No = s.Goods_No AND u.ColorID = s.ColorID"
-                + " WHERE s.Warehouse_No " + inWarehouse + " AND s.Goods_No " + inGoods + " ORDER BY s.Warehouse_No, s.Goods_No, s.ColorID", args.ToArray()));
+            return Typed(Db.Query("SELECT Warehouse_No, Goods_No, ColorID, " + string.Join(", ", Sizes)
+                + " FROM Stock WHERE Warehouse_No " + inWarehouse + " AND Goods_No " + inGoods + " ORDER BY Warehouse_No, Goods_No, ColorID", args.ToArray()));
         }
 
         public static DataSet GetUsableStock(string userID, string warehouseNo, string goodsNo, DataSet goods, string s1, string s2)

@@ -393,6 +393,8 @@ namespace DevExpress.XtraEditors
 
     public class DateEdit : ButtonEdit
     {
+        private ToolStripDropDown dropDown;
+
         public DateEdit()
         {
             InnerControl.Leave += (s, e) => RefreshDisplay();
@@ -403,6 +405,34 @@ namespace DevExpress.XtraEditors
         public DateTime DateTime => EditValue is DateTime date ? date : DateTime.MinValue;
 
         protected override RepositoryItem CreateRepositoryItem() => new RepositoryItemDateEdit();
+
+        // The button drops a calendar under the box; the day picked becomes the value. Mono's run loop
+        // still reads a closed drop-down, so the box keeps one for its lifetime.
+        protected override void OnClickButton(EditorButton button)
+        {
+            base.OnClickButton(button);
+            if (Properties.ReadOnly)
+            {
+                return;
+            }
+            if (dropDown == null)
+            {
+                MonthCalendar calendar = new MonthCalendar { MaxSelectionCount = 1 };
+                dropDown = new ToolStripDropDown { Padding = Padding.Empty };
+                dropDown.Items.Add(new ToolStripControlHost(calendar) { Margin = Padding.Empty, Padding = Padding.Empty });
+                calendar.DateSelected += (s, e) =>
+                {
+                    EditValue = e.Start.Date;
+                    dropDown.Close();
+                };
+                Disposed += (s, e) => dropDown.Dispose();
+            }
+            if (EditValue is DateTime date)
+            {
+                ((MonthCalendar)((ToolStripControlHost)dropDown.Items[0]).Control).SetDate(date);
+            }
+            dropDown.Show(this, new Point(0, Height));
+        }
 
         protected override object ReadInnerValue()
         {

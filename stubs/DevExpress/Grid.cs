@@ -585,7 +585,14 @@ namespace DevExpress.XtraGrid.Views.Grid
             GridControl.ShowError(GridControl, "");
             if (fromEditor)
             {
+                // The row may have left the view while the handler ran: the filter set meanwhile
+                // brings it back, focused, before CellValueChanged.
                 RemoveEditor();
+                ApplyPendingFilter();
+                if (row != focusedDataRow && IndexOf(row) >= 0)
+                {
+                    MoveFocus(IndexOf(row));
+                }
             }
             if (changed)
             {
@@ -685,7 +692,7 @@ namespace DevExpress.XtraGrid.Views.Grid
                 Sync(() => grid.RowCount = RowCount);
             }
             grid?.Invalidate();
-            if (editRow != null && IndexOf(editRow) < 0)
+            if (editRow != null && !validating && IndexOf(editRow) < 0)
             {
                 RemoveEditor();
             }
