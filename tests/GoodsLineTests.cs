@@ -2,6 +2,7 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Windows.Forms;
+using DevExpress.XtraEditors;
 using Torvoza.Common;
 using Torvoza.Controls;
 using Xunit;
@@ -105,7 +106,7 @@ namespace Tests
             DevGridView parent = View("gvParentGoods");
             DevGridView child = View("gvChildGoods");
             NewBillInW01();
-            Get<DevExpress.XtraEditors.TextEdit>("txtManual_ID").Text = "M-T1";
+            Get<TextEdit>("txtManual_ID").Text = "M-T1";
             Choose("selSupply", "S01");
             Type(parent, 0, "Goods_No", "P002");
             Type(child, 0, "Goods_No", "C003");
@@ -120,7 +121,7 @@ namespace Tests
             Dialogs.Enqueue(EnterSizes(1));
             ClickCell(child, 0, "Quantity", true);
             Click(ToolbarItems.Save);
-            Assert.Equal("C003", Sql("SELECT Goods_No FROM UnSetPackageChildGoods WHERE UnSetPackageID = @p0", Get<DevExpress.XtraEditors.TextEdit>("txtUnSetPackageID").Text).Rows.Cast<DataRow>().Single()[0]);
+            Assert.Equal("C003", Sql("SELECT Goods_No FROM UnSetPackageChildGoods WHERE UnSetPackageID = @p0", Get<TextEdit>("txtUnSetPackageID").Text).Rows.Cast<DataRow>().Single()[0]);
         }
 
         [Fact]

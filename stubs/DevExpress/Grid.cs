@@ -589,9 +589,10 @@ namespace DevExpress.XtraGrid.Views.Grid
                 // brings it back, focused, before CellValueChanged.
                 RemoveEditor();
                 ApplyPendingFilter();
-                if (row != focusedDataRow && IndexOf(row) >= 0)
+                int index = IndexOf(row);
+                if (row != focusedDataRow && index >= 0)
                 {
-                    MoveFocus(IndexOf(row));
+                    MoveFocus(index);
                 }
             }
             if (changed)
