@@ -313,22 +313,22 @@ namespace Torvoza.Eip
                 if (XtraMessageBox.Show(LanguageManager.GetLanguage("", "PleaseConfirmIsPosted", "是否确认审核？"), LanguageManager.GetLanguage("Common", "Message", ""), MessageBoxButtons.YesNo,
                         MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.Yes)
                 {
-                    // With no ticked row, the ID, supplier and date come from the header controls
-                    // that were read at the top of this method.
+                    // With no ticked row, the ID, supplier, date and warehouse come from the header
+                    // controls that were read at the top of this method.
+                    string warehouseNo = selWarehouse_No.Value;
                     if (tab.Rows.Count == 1)
                     {
                         //获取选中的单据
                         curBillID = Torvoza.Core.ConvertService.ConvertToString(tab.Rows[0]["单号"]);
                         suppyNO = tab.Rows[0]["供应商编号"].ToString().Trim();
                         date = Torvoza.Core.ConvertService.ConvertToDateTime(tab.Rows[0]["日期"]);
+                        warehouseNo = Torvoza.Core.ConvertService.ConvertToString(tab.Rows[0]["仓库编号"]);
                     }
                     if (!BusinessCommon.IsBillMaxSupplyAccountDate(date, suppyNO))
                     {
                         return;
                     }
-                    // Passes true as isBatch, so a closed stock date fails here without showing a
-                    // message.
-                    if (!CheckBeforePost(curBillID, deDate.DateTime, selWarehouse_No.Value, true))
+                    if (!CheckBeforePost(curBillID, date, warehouseNo, false))
                     {
                         return;
                     }
@@ -675,7 +675,7 @@ namespace Torvoza.Eip
                 return false;
             }
             //检查数量是否为0
-            foreach (DataRow dr in _DsMain.Tables[GOODDETAILTABLE].Rows)
+            foreach (DataRow dr in _DsMain.Tables[GOODDETAILTABLE].Select())
             {
                 // ConvertToInt truncates, so a fractional quantity below 1 also fails this check.
                 if (Torvoza.Core.ConvertService.ConvertToInt(dr["Quantity"]) <= 0)
@@ -1491,10 +1491,10 @@ namespace Torvoza.Eip
                 DataRow[] drs = _DsMain.Tables["UnSetPackageChildGoods"].Select(string.Format("{0} = '{1}'", "ParentGoods_No", dr["Goods_No"]));
                 foreach (DataRow item in drs)
                 {
+                    item.Delete();
                     BusinessControlComm.BillDeteteGoodsDetail(_DsMain.Tables["UnSetPackageChildGoods"],
                         _DsMain.Tables["UnSetPackageChildDetail"], "UnSetPackageChildGoodsID"
-                        , gvChildGoods, gvChildSizeDetail, null);
-                    item.Delete();
+                        , null, gvChildSizeDetail, null);
                 }
             }
             return true;
@@ -1519,8 +1519,9 @@ namespace Torvoza.Eip
             {
                 if (dgParentGoods.Focused)
                 {
-                    // Deletes the row below the focused row before the duplicate check runs.
-                    gvParentGoods.DeleteRow(gvParentGoods.FocusedRowHandle + 1);
+                    // Deletes the empty row below the focused row before the duplicate check runs.
+                    if (Torvoza.Core.ConvertService.ConvertToString(gvParentGoods.GetRowCellValue(gvParentGoods.FocusedRowHandle + 1, "Goods_No")).Trim() == "")
+                        gvParentGoods.DeleteRow(gvParentGoods.FocusedRowHandle + 1);
                     DataTable dtGoodsDetail = _DsMain.Tables[GOODDETAILTABLE].Copy();
                     // Duplicates are checked on a copy of the parent table. A goods number that is
                     // already in the bill is refused.
@@ -1548,7 +1549,8 @@ namespace Torvoza.Eip
                 }
                 else if (dgChildGoods.Focused)
                 {
-                    gvChildGoods.DeleteRow(gvChildGoods.FocusedRowHandle + 1);
+                    if (Torvoza.Core.ConvertService.ConvertToString(gvChildGoods.GetRowCellValue(gvChildGoods.FocusedRowHandle + 1, "Goods_No")).Trim() == "")
+                        gvChildGoods.DeleteRow(gvChildGoods.FocusedRowHandle + 1);
                     DataRow parentDr = gvParentGoods.GetFocusedDataRow();
                     string parentGoodsNo = Torvoza.Core.ConvertService.ConvertToString(parentDr["Goods_No"]);
 
@@ -2018,7 +2020,7 @@ namespace Torvoza.Eip
             BusinessCommon.AddFilter("SetPackageID", setPackageID, 1, tempDataset.Tables[0]);
             // The bill ID and the warehouse are passed straight to the agent. The filter DataSet
             // built above is not passed.
-            DataTable tab = Torvoza.Fgs.Agent.SetPackage.GetSetPackageList(selWarehouse_No.Value, this.btnSetPackageID.Text).Tables[0];
+            DataTable tab = Torvoza.Fgs.Agent.SetPackage.GetSetPackageList(selWarehouse_No.Value, setPackageID).Tables[0];
             tab = tab.DefaultView.ToTable(false, new string[] { "SetPackageID", "Warehouse_No", "Warehouse_Na", "Supply_No", "Supply_Abv", "Pack_Date", "Manual_ID", "Posted", "Quantity", "Remark" });
             return tab;
         }

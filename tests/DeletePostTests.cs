@@ -97,6 +97,13 @@ namespace Tests
             Messages.Clear();
             Click(ToolbarItems.Post);
             Assert.Contains("仓库[W01]库存不足，不允许审核", Messages);
+            // One ticked bill is checked on its own date and warehouse, not on the header's.
+            Sql("UPDATE Warehouse SET StockClosedDate = '2026-12-07' WHERE Warehouse_No = 'W02'");
+            Tick(2);
+            List.FocusedRowHandle = 0;
+            Pump();
+            Click(ToolbarItems.Post);
+            Assert.Contains("该仓库当日库存已日结，不允许审核！", Messages);
             Assert.Equal(new[] { "UP261206002" }, Bills("Posted = 1"));
         }
 

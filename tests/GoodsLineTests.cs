@@ -136,8 +136,12 @@ namespace Tests
                 AllControls(dialog).OfType<TextBox>().First().Text = "P00";
                 Pick("GoodsID", "P002")(dialog);
             });
+            parent.NewRow();
+            Type(parent, 1, "Goods_No", "P001");
+            parent.FocusedRowHandle = 0;
             Press(parent, Keys.Enter);
             Assert.Equal("套装B", parent.GetDataRow(0)["Goods_Name"]);
+            Assert.Equal("P001", parent.GetDataRow(1)["Goods_No"]);
             Assert.Equal(180m, parent.GetDataRow(0)["UnitPrice"]);
         }
 
@@ -158,8 +162,13 @@ namespace Tests
             Assert.Single(Bill.Tables["UnSetPackageChildGoods"].Select());
             Assert.Empty(Bill.Tables["UnSetPackageChildDetail"].Select("UnSetPackageChildGoodsID = '" + childID + "'"));
 
+            // The focused child row is a blank one of a new parent row, not one being deleted.
+            Press(parent, Keys.Down);
+            child.NewRow();
+            parent.FocusedRowHandle = 0;
+            Pump();
             Press(parent, Keys.Delete);
-            Assert.Empty(Bill.Tables["UnSetPackageChildGoods"].Select());
+            Assert.Equal(new[] { "" }, Bill.Tables["UnSetPackageChildGoods"].Select().Select(dr => dr["ParentGoods_No"].ToString()));
             Assert.Empty(Bill.Tables["UnSetPackageChildDetail"].Select());
             Assert.Equal(1, parent.RowCount);
             Assert.Equal("", parent.GetRowCellValue(0, "Goods_No").ToString());

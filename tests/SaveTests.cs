@@ -1,5 +1,6 @@
 using System.Data;
 using System.Linq;
+using System.Windows.Forms;
 using DevExpress.XtraEditors;
 using Torvoza.Common;
 using Torvoza.Controls;
@@ -67,11 +68,15 @@ namespace Tests
         [Fact]
         public void EditedBillKeepsItsIDAndRecordsTheChange()
         {
+            Sql("INSERT INTO UnSetPackageParentGoods (UnSetPackageID, UnSetPackageParentGoodsID, Goods_No, Size_Class, Quantity) VALUES ('UP261205001', 'UP2612050010002', 'P002', 'C1', 1)");
             Query();
             Click(ToolbarItems.Edit);
             Assert.Equal(EditStatus.Modify, Form.CurrentEditStatus);
             Get<TextEdit>("txtManual_ID").Text = "M-CHG";
+            View("gvParentGoods").FocusedRowHandle = 1;
+            Press(View("gvParentGoods"), Keys.Delete);
             Click(ToolbarItems.Save);
+            Assert.Equal(new object[] { "P001" }, Sql("SELECT Goods_No FROM UnSetPackageParentGoods WHERE UnSetPackageID = 'UP261205001'").Rows.Cast<DataRow>().Select(dr => dr[0]));
             DataRow header = Sql("SELECT * FROM UnSetPackage WHERE UnSetPackageID = 'UP261205001'").Rows[0];
             Assert.Equal(new object[] { "M-CHG", "U001" }, new[] { header["Manual_ID"], header["ModifyOperator"] });
             Assert.NotEqual(System.DBNull.Value, header["ModifyDate"]);

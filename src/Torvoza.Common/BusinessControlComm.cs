@@ -41,11 +41,11 @@ namespace Torvoza.Common
         }
 
         /// <summary>
-        /// 删除货品表格选中行的尺码行，以及已没有货品行的尺码行
+        /// 删除货品表格选中行的尺码行（没有表格时不删），以及已没有货品行的尺码行
         /// </summary>
         public static void BillDeteteGoodsDetail(DataTable goodsTable, DataTable sizeTable, string detailIDField, GridView goodsView, GridView sizeView, DataTable barcodeTable)
         {
-            HashSet<string> deleting = new HashSet<string>(goodsView.GetSelectedRows().Select(handle => goodsView.GetDataRow(handle))
+            HashSet<string> deleting = new HashSet<string>((goodsView?.GetSelectedRows() ?? new int[0]).Select(handle => goodsView.GetDataRow(handle))
                 .Where(dr => dr != null).Select(dr => ConvertService.ConvertToString(dr[detailIDField]).Trim()));
             HashSet<string> remaining = new HashSet<string>(goodsTable.Select().Select(dr => ConvertService.ConvertToString(dr[detailIDField]).Trim()));
             remaining.ExceptWith(deleting);
