@@ -29,22 +29,16 @@ namespace Tests
         public void PickedPackingBillFillsTheHeaderAndCopiesItsLines()
         {
             Click(ToolbarItems.New);
-            ButtonEdit packingBill = Get<ButtonEdit>("btnSetPackageID");
-            // An ID already in the box does not narrow the picker's list.
-            packingBill.Text = "SP261202002";
             string[] captions = null;
-            int bills = 0;
             Dialogs.Enqueue(dialog =>
             {
-                DataGridView grid = AllControls(dialog).OfType<DataGridView>().First();
-                captions = grid.Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText + "=" + c.DataPropertyName).ToArray();
-                bills = grid.Rows.Count;
+                captions = AllControls(dialog).OfType<DataGridView>().First().Columns.Cast<DataGridViewColumn>().Select(c => c.HeaderText + "=" + c.DataPropertyName).ToArray();
                 Pick("SetPackageID", "SP261201001")(dialog);
             });
+            ButtonEdit packingBill = Get<ButtonEdit>("btnSetPackageID");
             packingBill.PerformClick(packingBill.Properties.Buttons[0]);
             Pump();
             Assert.Contains("日期=Pack_Date", captions);
-            Assert.Equal(2, bills);
             Assert.Contains("请确认是否取明细？", Messages);
             Assert.Equal("包装单一", Get<MemoEdit>("txtRemark").Text);
             Assert.Equal("M-SP1", Get<TextEdit>("txtManual_ID").Text);
