@@ -335,7 +335,7 @@ namespace Torvoza.Eip
                     Torvoza.Fgs.Agent.UnSetPackage.Post(curBillID, Torvoza.Common.GlobalObject.UserID);
                     ShowData(curBillID);
                     //记录日志
-                    BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "审核", curBillID, "");
+                    BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "审核", curBillID, "");
                 }
             }
             // Reloads the detail for the focused list row after either path, including when the
@@ -407,7 +407,7 @@ namespace Torvoza.Eip
             }
             ShowData(txtUnSetPackageID.Text);
             //记录日志
-            BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "保存", txtUnSetPackageID.Text.Trim(), "");
+            BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "保存", txtUnSetPackageID.Text.Trim(), "");
             Reset();
         }
 
@@ -457,7 +457,7 @@ namespace Torvoza.Eip
                             if (!Torvoza.Fgs.Agent.Generic.IsPosted(MAINTABLE, BILLID, curBillID.Trim()))
                             {
                                 Torvoza.Fgs.Agent.UnSetPackage.DeleteByID(curBillID.Trim(), Torvoza.Common.GlobalObject.UserID);
-                                BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "删除", curBillID.Trim(), "");
+                                BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "删除", curBillID.Trim(), "");
                                 BusinessCommon.DeleteListRow(reportControl1.GridView, "单号", curBillID);
                             }
                             fwait.SetProgressValue();
@@ -492,7 +492,7 @@ namespace Torvoza.Eip
                     }
                     if (!Utility.IsHasRightByEdit(BuildDictionary(), GlobalObject.UserID)) return;
                     //--删除数据
-                    BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "删除", curBillID, "");
+                    BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "删除", curBillID, "");
                     Torvoza.Fgs.Agent.UnSetPackage.DeleteByID(curBillID, Torvoza.Common.GlobalObject.UserID);
                     BusinessCommon.DeleteListRow(reportControl1.GridView, "单号", curBillID);
                 }
@@ -535,7 +535,7 @@ namespace Torvoza.Eip
             ShowOperatInfo();
             txtUnSetPackageID.Text = "新增状态";
             //记录日志
-            BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "新增", txtUnSetPackageID.Text.Trim(), "");
+            BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "新增", txtUnSetPackageID.Text.Trim(), "");
         }
         /// <summary>
         /// Editing is refused for a posted bill or for a user without rights on the bill's
@@ -566,7 +566,7 @@ namespace Torvoza.Eip
             SetParentGoodsDetailColumnsEdit();
             SetChildGoodsDetailColumnsEdit();
             //记录日志
-            BusinessCommon.RecordOperateLogData((short)0, FileName, ModuleName, "修改", txtUnSetPackageID.Text.Trim(), "");
+            BusinessCommon.RecordOperateLogData(0, FileName, ModuleName, "修改", txtUnSetPackageID.Text.Trim(), "");
         }
 
         /// <summary>
@@ -876,7 +876,7 @@ namespace Torvoza.Eip
 
             if (CurrentEditStatus != EditStatus.Browse)
             {
-                DataTable tab = Torvoza.Fgs.Agent.Stock.GetUsableStock(GlobalObject.UserID, "", (DataSet)null, goods_no, (DataSet)null, "", "", "");
+                DataTable tab = Torvoza.Fgs.Agent.Stock.GetUsableStock(GlobalObject.UserID, "", null, goods_no, null, "", "", "");
                 ((SizeDetailForm)e.Value).UsableStockTable = tab;
             }
         }
@@ -1216,8 +1216,8 @@ namespace Torvoza.Eip
                 // The check runs on a copy, so the Select does not see the value being edited in
                 // the live table.
                 DataTable dtChildGoods = _DsMain.Tables["UnSetPackageChildGoods"].Copy();
-                DataRow[] drs = dtChildGoods.Select("Goods_No='" + Torvoza.Core.ConvertService.ConvertToString(newGoods_No) + "' and ParentGoods_No='"
-                    + Torvoza.Core.ConvertService.ConvertToString(parentGoodsNo) + "'");
+                DataRow[] drs = dtChildGoods.Select("Goods_No='" + newGoods_No + "' and ParentGoods_No='"
+                    + parentGoodsNo + "'");
                 if (drs.Length > 0)
                 {
                     string msg = LanguageManager.GetLanguage("Common", "sameGoods_no");
@@ -1525,7 +1525,7 @@ namespace Torvoza.Eip
                     DataTable dtGoodsDetail = _DsMain.Tables[GOODDETAILTABLE].Copy();
                     // Duplicates are checked on a copy of the parent table. A goods number that is
                     // already in the bill is refused.
-                    DataRow[] drs = dtGoodsDetail.Select("Goods_No='" + Torvoza.Core.ConvertService.ConvertToString(goodsID) + "'");
+                    DataRow[] drs = dtGoodsDetail.Select("Goods_No='" + goodsID + "'");
                     if (drs.Length > 0)
                     {
                         string msg = LanguageManager.GetLanguage("Common", "sameGoods_no");
@@ -1555,8 +1555,8 @@ namespace Torvoza.Eip
                     string parentGoodsNo = Torvoza.Core.ConvertService.ConvertToString(parentDr["Goods_No"]);
 
                     DataTable dtChildGoods = _DsMain.Tables["UnSetPackageChildGoods"].Copy();
-                    DataRow[] drs = dtChildGoods.Select("Goods_No='" + Torvoza.Core.ConvertService.ConvertToString(goodsID) + "' and ParentGoods_No='"
-                        + Torvoza.Core.ConvertService.ConvertToString(parentGoodsNo) + "'");
+                    DataRow[] drs = dtChildGoods.Select("Goods_No='" + goodsID + "' and ParentGoods_No='"
+                        + parentGoodsNo + "'");
                     if (drs.Length > 0)
                     {
                         string msg = LanguageManager.GetLanguage("Common", "sameGoods_no");
@@ -1824,7 +1824,7 @@ namespace Torvoza.Eip
             DataRow[] drsGoods = _DsMain.Tables[GOODDETAILTABLE].Select("Goods_No = '" + goods_No + "'");
             if (drsGoods.Length > 0 && Torvoza.Core.ConvertService.ConvertToInt(drsGoods[0]["Quantity"]) > 0)
             {
-                drsGoods[0]["UnitPrice"] = BusinessCommon.BillFormatPurchasePriceDecimal(Torvoza.Core.ConvertService.ConvertToDecimal(parentUnitPrice / Torvoza.Core.ConvertService.ConvertToInt(drsGoods[0]["Quantity"])));
+                drsGoods[0]["UnitPrice"] = BusinessCommon.BillFormatPurchasePriceDecimal(parentUnitPrice / Torvoza.Core.ConvertService.ConvertToInt(drsGoods[0]["Quantity"]));
                 if (Torvoza.Core.ConvertService.ConvertToDecimal(drsGoods[0]["DpPrice"]) == 0)
                 {
                     drsGoods[0]["Discount"] = BusinessCommon.BillFormatPurchaseDiscountDecimal(Torvoza.Core.ConvertService.ConvertToDecimal(drsGoods[0]["Discount"]));
