@@ -765,7 +765,6 @@ namespace Torvoza.Eip
             GenericCommon.SetControlStatus(tableLayoutPanel1.Controls, edit, ctrls);
             gvParentGoods.OptionsBehavior.Editable = edit;
             gvChildGoods.OptionsBehavior.Editable = edit;
-            gvParentGoods.OptionsBehavior.Editable = edit;
             // While editing, the list and the query button are disabled, so the bill being edited
             // cannot be swapped out by a focus change in the list.
             this.reportControl1.Enabled = !edit;
@@ -827,12 +826,10 @@ namespace Torvoza.Eip
         }
 
         /// <summary>
-        /// Opens the size-quantity editor for the focused parent row. Paste is allowed. The
-        /// filtered tables read before and after the editor are not used afterwards.
+        /// Opens the size-quantity editor for the focused parent row. Paste is allowed.
         /// </summary>
         public void OpenParentSizeDetailForm()
         {
-            DataTable tabCurrentFilter = BusinessCommon.GetBillSizeDetailGridViewFilteredData(gvParentSizeDetail);
             BusinessControlComm businessControlComm = new BusinessControlComm();
             businessControlComm.isPaste = true;
             businessControlComm.OpenSizeDetailFormEvent += new EventHandler<CommonCustomerEventArgs>(businessControlComm_OpenParentSizeDetailFormEvent);
@@ -841,18 +838,14 @@ namespace Torvoza.Eip
                _DsMain.Tables["UnSetPackageParentDetail"], CurrentEditStatus, GOODSDETAILID))
             {
             }
-            DataTable tab = BusinessCommon.GetBillSizeDetailGridViewFilteredData(gvParentSizeDetail);
-
         }
 
         void businessControlComm_OpenParentSizeDetailFormEvent(object sender, CommonCustomerEventArgs e)
         {
-            string goods_no = Torvoza.Core.ConvertService.ConvertToString(gvParentGoods.GetFocusedRowCellValue("Goods_No"));
             ((SizeDetailForm)e.Value).IsWarehouse = true;
         }
         public void OpenChildSizeDetailForm()
         {
-            DataTable tabCurrentFilter = BusinessCommon.GetBillSizeDetailGridViewFilteredData(gvChildSizeDetail);
             BusinessControlComm businessControlComm = new BusinessControlComm();
             businessControlComm.isPaste = true;
             businessControlComm.OpenSizeDetailFormEvent += new EventHandler<CommonCustomerEventArgs>(businessControlComm_OpenChildSizeDetailFormEvent);
@@ -861,8 +854,6 @@ namespace Torvoza.Eip
                 _DsMain.Tables["UnSetPackageChildDetail"], CurrentEditStatus, "UnSetPackageChildGoodsID"))
             {
             }
-            DataTable tab = BusinessCommon.GetBillSizeDetailGridViewFilteredData(gvChildSizeDetail);
-
         }
 
         /// <summary>
@@ -1844,11 +1835,8 @@ namespace Torvoza.Eip
         private void SetPrice(DataRow drGoodsDetail, string goodsNo)
         {
             //取货品最近价格给商品单价赋值
-            decimal tempGoodsPrice = 0.0M;
             /*--取采购价*/
-            tempGoodsPrice = 0;
-            DataTable tab = null;
-            tempGoodsPrice = GetPrice(goodsNo);
+            decimal tempGoodsPrice = GetPrice(goodsNo);
 
 
             drGoodsDetail["UnitPrice"] = BusinessCommon.BillFormatPurchasePriceDecimal(tempGoodsPrice);

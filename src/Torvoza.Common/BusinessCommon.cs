@@ -165,20 +165,6 @@ namespace Torvoza.Common
             handler(goodsView, null);
         }
 
-        public static DataTable GetBillSizeDetailGridViewFilteredData(GridView sizeView)
-        {
-            DataTable source = sizeView.GridControl.DataSource as DataTable;
-            if (source == null)
-            {
-                return null;
-            }
-            DataTable result = source.Clone();
-            for (int handle = 0; handle < sizeView.RowCount; handle++)
-            {
-                result.ImportRow(sizeView.GetDataRow(handle));
-            }
-            return result;
-        }
         #endregion
 
         #region 仓库与供应商
