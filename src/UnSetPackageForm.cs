@@ -93,8 +93,8 @@ namespace Torvoza.Eip
             ShowData("");
         }
         /// <summary>
-        /// Runs after every reload of the list data. It reapplies the user's saved grid layout
-        /// first, then the captions, so the captions are not overwritten by the layout.
+        /// Reapplies the user's saved layout of the list grid first, then the captions, so the
+        /// captions are not overwritten by the layout. No event is wired to it.
         /// </summary>
         private void devGridControl1_DataSourceChanged(object sender, EventArgs e)
         {
@@ -200,7 +200,7 @@ namespace Torvoza.Eip
         private void ToolbarPost_Click(object sender, DevExpress.XtraBars.ItemClickEventArgs e)
         {
             string curBillID = txtUnSetPackageID.Text.Trim();
-            string suppyNO = selSupply.Value;
+            string supplyNo = selSupply.Value;
             DateTime date = deDate.DateTime;
             // Commits any open cell edit so the "Select" ticks are current before the ticked rows
             // are read.
@@ -232,7 +232,7 @@ namespace Torvoza.Eip
                         {
                             curBillID = Torvoza.Core.ConvertService.ConvertToString(dr["单号"]);
                             string warehouseNo = Torvoza.Core.ConvertService.ConvertToString(dr["仓库编号"]);
-                            suppyNO = Torvoza.Core.ConvertService.ConvertToString(dr["供应商编号"]);
+                            supplyNo = Torvoza.Core.ConvertService.ConvertToString(dr["供应商编号"]);
                             date = Torvoza.Core.ConvertService.ConvertToDateTime(dr["日期"]);
                             // Bills that are already posted are skipped without a message and are
                             // not added to the failure list.
@@ -246,7 +246,7 @@ namespace Torvoza.Eip
                             String sMsg;
                             // Each check below adds a failing bill to tabNoPost and moves on. One
                             // bad bill does not stop the rest of the batch.
-                            if (!BusinessCommon.IsBillMaxSupplyAccountDate(date, suppyNO))//日期是否有效
+                            if (!BusinessCommon.IsBillMaxSupplyAccountDate(date, supplyNo))//日期是否有效
                             {
                                 DataRow drNew = tabNoPost.NewRow();
                                 drNew["ID"] = curBillID;
@@ -320,11 +320,11 @@ namespace Torvoza.Eip
                     {
                         //获取选中的单据
                         curBillID = Torvoza.Core.ConvertService.ConvertToString(tab.Rows[0]["单号"]);
-                        suppyNO = tab.Rows[0]["供应商编号"].ToString().Trim();
+                        supplyNo = tab.Rows[0]["供应商编号"].ToString().Trim();
                         date = Torvoza.Core.ConvertService.ConvertToDateTime(tab.Rows[0]["日期"]);
                         warehouseNo = Torvoza.Core.ConvertService.ConvertToString(tab.Rows[0]["仓库编号"]);
                     }
-                    if (!BusinessCommon.IsBillMaxSupplyAccountDate(date, suppyNO))
+                    if (!BusinessCommon.IsBillMaxSupplyAccountDate(date, supplyNo))
                     {
                         return;
                     }
@@ -796,13 +796,13 @@ namespace Torvoza.Eip
         private void backWorkerInitData_DoWork(object sender, DoWorkEventArgs e)
         {
             DataTable warehouseTable = BusinessCommon.GetWarehouseList(GlobalObject.UserID, true, null);
-            DataTable supperTable = BusinessCommon.GetSupplierList(GlobalObject.UserID, true, null);
+            DataTable supplyTable = BusinessCommon.GetSupplierList(GlobalObject.UserID, true, null);
 
             // The supplier table is added to the same DataSet. The completed handler finds both
             // tables by the names "Warehouse" and "Supply".
             DataSet dataSet = GenericCommon.GetDataTableDataSet(warehouseTable);
 
-            dataSet.Tables.Add(supperTable);
+            dataSet.Tables.Add(supplyTable);
 
             e.Result = dataSet;
         }
@@ -1777,10 +1777,10 @@ namespace Torvoza.Eip
                 }
                 else
                 {
-                    DataRow draddress = tab.Rows[0];
+                    DataRow drItem = tab.Rows[0];
 
-                    dr["Goods_No"] = draddress["Goods_No"];
-                    dr["Goods_Name"] = draddress["Goods_Name"];
+                    dr["Goods_No"] = drItem["Goods_No"];
+                    dr["Goods_Name"] = drItem["Goods_Name"];
                 }
             }
             if (e.Column.FieldName != "Goods_No")
